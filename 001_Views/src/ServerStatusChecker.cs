@@ -1,0 +1,45 @@
+using GalaSoft.MvvmLight;
+using System;
+using System.Net.Http;
+using System.Net.Http.Json;
+using System.Threading.Tasks;
+
+public sealed class ServerStatusChecker : ObservableObject
+{
+    private readonly AddressSettings SCdatastore;
+
+    public ServerStatusChecker(AddressSettings a)
+    {
+        SCdatastore = a;
+    }
+
+    /// <summary>
+    /// Any failure, including an unreachable host or a body that is not a JSON boolean, yields
+    /// false, so callers cannot tell "no active streams" from "server unavailable".
+    /// </summary>
+    public async Task<bool> ReadActiveStreamsAsync()
+    {
+        using HttpClient Client = new()
+        {
+            BaseAddress = new Uri("http://" + this.SCdatastore.IPAddress + ":56800/")
+        };
+        try
+        {
+            var response = await Client.GetAsync("ReadActiveStreams");
+            // Only 200 is read; any other status, even another success code, counts as no active
+            // streams.
+            if (response.StatusCode == System.Net.HttpStatusCode.OK)
+            {
+                return await response.Content.ReadFromJsonAsync<bool>();
+            }
+            else
+            {
+                return false;
+            }
+        }
+        catch
+        {
+            return false;
+        }
+    }
+}
