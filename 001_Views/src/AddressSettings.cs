@@ -1,6 +1,6 @@
 using GalaSoft.MvvmLight;
 
-public sealed class AddressSettings : ObservableObject
+public sealed partial class AddressSettings : ObservableObject
 {
     private string mIPAddress;
 
@@ -11,6 +11,6 @@ public sealed class AddressSettings : ObservableObject
         // Returns null until a value is set; the ! only silences warnings.
         get => mIPAddress!;
 
-        set => Set("File", ref mIPAddress, value);
+        set => Set("IPAddress", ref mIPAddress, value);
     }
 }

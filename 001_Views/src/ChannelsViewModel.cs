@@ -2,7 +2,6 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using Newtonsoft.Json;
 using SoldeNia.Core;
-using SoldeNia.Core.Controls;
 using SoldeNiaTools.Enums;
 using SoldeNiaTools.Interfaces;
 using SoldeNiaTools.SoldeNiaLive.Models;
@@ -253,7 +252,7 @@ public sealed partial class ChannelsViewModel : ObservableObject
         await StartRecordingAsync(true);
     }
 
-    private async Task StartRecordingAsync(bool recordingEnabled)
+    public async Task StartRecordingAsync(bool recordingEnabled)
     {
         this.recordingEnabled = recordingEnabled;
 
@@ -275,11 +274,12 @@ public sealed partial class ChannelsViewModel : ObservableObject
     private async void StartStreaming()
     {
         await RecordingService.StartStreamingAsync();
+        CheckServerStatus();
     }
 
     private async void StopRecording()
     {
-        await RecordingService.StopRecordingAsync();
+        await RecordingService.StopRecording();
     }
 
     private async void CheckServerStatus()

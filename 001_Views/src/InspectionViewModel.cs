@@ -100,7 +100,7 @@ public sealed partial class InspectionViewModel : ObservableObject
 
         // Registers this view model's handler with the directory browser, which keeps it reachable
         // from the browser for the browser's lifetime.
-        directoryBrowser.ma(OnDirectoryChanged);
+        directoryBrowser.DirectorySelected += OnDirectoryChanged;
     }
     #endregion
 
@@ -224,9 +224,9 @@ public sealed partial class InspectionViewModel : ObservableObject
     /// </summary>
     private async Task StartStreamsAsync()
     {
-        await VideosVM.gn(StreamVideo);
+        await VideosVM.StartRecordingAsync(StreamVideo);
         await EventsVM.qy();
-        await microphone.yy();
+        await microphone.GetAudioLevel();
     }
 
     private async void StartInspection()
@@ -304,7 +304,7 @@ public sealed partial class InspectionViewModel : ObservableObject
         // is loaded for that directory.
         DirectoryVM.Root = Selection.Directory;
         DirectoryVM.Selected = Selection;
-        await serverNotifier.pv(Selection.Directory);
+        await serverNotifier.ReportWithName(Selection.Directory);
         await LoadConfigurationAsync();
     }
 
@@ -313,7 +313,7 @@ public sealed partial class InspectionViewModel : ObservableObject
         DirectoryVM.Root = Selection;
         // Selected is null when no loaded node matches the chosen directory.
         DirectoryVM.Selected = DirectoryVM.Directories.FirstOrDefault(x => Equals(x.Directory, Selection));
-        await serverNotifier.pv(Selection);
+        await serverNotifier.ReportWithName(Selection);
         await LoadConfigurationAsync();
     }
 

@@ -31,7 +31,7 @@ public sealed partial class InspectionsViewModel : ObservableObject
 		m_Executable = executable;
 		m_Project = project;
 		this.NotifyWhenCollectionChanges<DirectoryNode>("RecentInspections");
-		executable.OnIsConnectedChanged += InspectionsVM_OnIsConnectedChanged;
+		executable.IsConnectedChanged += InspectionsVM_OnIsConnectedChanged;
 	}
 
 	public bool LoadingInspections

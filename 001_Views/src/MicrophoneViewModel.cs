@@ -112,7 +112,7 @@ public sealed partial class MicrophoneViewModel : ObservableObject
         await GetAudioLevel();
     }
 
-    private async Task GetAudioLevel()
+    internal async Task GetAudioLevel()
     {
         // A null, empty or "silence" selection is treated as no audio, and the timer is not
         // started in that case.

@@ -1,7 +1,7 @@
 using System;
 using MaterialDesignThemes.Wpf;
 
-public sealed class NotificationHost
+public sealed partial class NotificationHost
 {
     public NotificationHost()
     {

@@ -1,7 +1,7 @@
 using GalaSoft.MvvmLight;
 using SoldeNiaTools.SoldeNiaLive.ViewModels;
 
-public sealed class PreviewItem : ObservableObject
+public sealed partial class PreviewItem : ObservableObject
 {
     int _Id;
     bool _IsRecording;

@@ -12,7 +12,7 @@ using System.Net.Http.Json;
 using System.Threading.Tasks;
 using System.Timers;
 
-public sealed class RecordingViewModel2 : ObservableObject
+public sealed partial class RecordingViewModel2 : ObservableObject
 {
     private readonly ConnectionViewModel _elec;
     private readonly AddressSettings _dm;

@@ -4,7 +4,7 @@ using System.Net.Http;
 using System.Net.Http.Json;
 using System.Threading.Tasks;
 
-public sealed class ServerStatusChecker : ObservableObject
+public sealed partial class ServerStatusChecker : ObservableObject
 {
     private readonly AddressSettings SCdatastore;
 

@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using NAudio.CoreAudioApi;
+using SoldeNia.Standard.Extensions;
+
+public sealed partial class MicrophoneViewModel
+{
+    /// <summary>
+    /// The names of the active audio inputs; none where the machine has no audio endpoint service.
+    /// </summary>
+    private static IEnumerable<string> CoreAudio()
+    {
+        try
+        {
+            using var enumerator = new MMDeviceEnumerator();
+            return enumerator.EnumerateAudioEndPoints(DataFlow.Capture, DeviceState.Active)
+                .Select(device => device.FriendlyName)
+                .ToList();
+        }
+        catch (Exception ex) when (ex is PlatformNotSupportedException or System.Runtime.InteropServices.COMException)
+        {
+            return Enumerable.Empty<string>();
+        }
+    }
+
+    private async void StartAudio() => await GetAudioLevel();
+
+    /// <summary>
+    /// Mutes or unmutes the live input that the server pulls.
+    /// </summary>
+    private void Mute()
+    {
+        IsMuted = !IsMuted;
+        MLiveImpl.PropsSet("object::audio_gain", IsMuted ? "-100" : "0");
+    }
+
+    private void Refresh()
+    {
+        MicInputs.Clear();
+        MicInputs.AddRange(CoreAudio());
+    }
+}

@@ -1,0 +1,4 @@
+public sealed partial class ServerNotifier
+{
+    private void SetConnected(bool connected) => _connectedState = connected;
+}
