@@ -7,7 +7,7 @@ using SoldeNia.Standard.Extensions;
 public sealed partial class MicrophoneViewModel
 {
     /// <summary>
-    /// The names of the active audio inputs; none where the machine has no audio endpoint service.
+    /// The names of the active audio inputs; none where the machine has no Core Audio.
     /// </summary>
     private static IEnumerable<string> CoreAudio()
     {
@@ -18,7 +18,7 @@ public sealed partial class MicrophoneViewModel
                 .Select(device => device.FriendlyName)
                 .ToList();
         }
-        catch (Exception ex) when (ex is PlatformNotSupportedException or System.Runtime.InteropServices.COMException)
+        catch (Exception ex) when (ex is DllNotFoundException or System.Runtime.InteropServices.COMException)
         {
             return Enumerable.Empty<string>();
         }
