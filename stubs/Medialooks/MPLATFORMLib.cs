@@ -1,12 +1,58 @@
 // Stand-in for MPLATFORMLib, the COM media engine that Windows alone has: the called members.
 // Objects keep what the code sets and reads (devices, names, started state, the attached source)
-// and produce no video or sound.
+// and produce no video or sound: each has one stereo audio track whose level is silence unless set.
 using System.Collections.Generic;
 
 namespace MPLATFORMLib
 {
-    public class MObjectBase
+    public interface IMObject
     {
+    }
+
+    public interface IMAudio
+    {
+        void AudioTracksGetCount(out int pnCount);
+
+        void AudioTrackGetByIndex(int nIndex, out string pbsTrackID, out MAudioTrack pTrack);
+    }
+
+    /// <summary>Loudness of a track: the VU meter of each channel in dB.</summary>
+    public struct M_AUDIO_LOUDNESS
+    {
+        public float[] arrVUMeter;
+    }
+
+    public class MAudioTrack
+    {
+        /// <summary>The level the track reports; silence (minus infinity dB) on every channel until set.</summary>
+        public M_AUDIO_LOUDNESS Loudness { get; set; } = new() { arrVUMeter = new[] { float.NegativeInfinity, float.NegativeInfinity } };
+
+        public void TrackLoudnessGet(out int pnFlags, out M_AUDIO_LOUDNESS pLoudness)
+        {
+            pnFlags = 0;
+            pLoudness = Loudness;
+        }
+
+        /// <summary>The track has as many channels as its meter.</summary>
+        public void TrackChannelsGet(out int pnSourceChannels, out int pnChannelsMask, out int pnChannels)
+        {
+            pnSourceChannels = pnChannels = Loudness.arrVUMeter.Length;
+            pnChannelsMask = (1 << pnChannels) - 1;
+        }
+    }
+
+    public class MObjectBase : IMObject, IMAudio
+    {
+        public MAudioTrack AudioTrack { get; } = new();
+
+        public void AudioTracksGetCount(out int pnCount) => pnCount = 1;
+
+        public void AudioTrackGetByIndex(int nIndex, out string pbsTrackID, out MAudioTrack pTrack)
+        {
+            pbsTrackID = nIndex == 0 ? "track-0" : null;
+            pTrack = nIndex == 0 ? AudioTrack : null;
+        }
+
         /// <summary>Devices set by type, for example "DEVICE" to the chosen input.</summary>
         public Dictionary<string, (string Name, string Param)> Devices { get; } = new();
 
