@@ -1,3 +1,4 @@
+using DravaFen.Extensions;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using Newtonsoft.Json;
@@ -47,8 +48,7 @@ public sealed partial class MicrophoneViewModel : ObservableObject
 
         _dm = dm;
 
-        // Fires every 100 ms once started, but each tick reruns the whole connect sequence rather
-        // than just reading a level.
+        // Fires every 100 ms once started; each tick reads the live input's level.
         _timer = new Timer(100);
         _timer.Elapsed += AudioTimerOnElapsed;
     }
@@ -103,13 +103,9 @@ public sealed partial class MicrophoneViewModel : ObservableObject
         get => _startCmd ?? (_startCmd = new RelayCommand(StartAudio));
     }
 
-    /// <summary>
-    /// async void because timer events cannot await; an exception thrown here is not observed by
-    /// the timer.
-    /// </summary>
-    private async void AudioTimerOnElapsed(object? sender, ElapsedEventArgs e)
+    private void AudioTimerOnElapsed(object? sender, ElapsedEventArgs e)
     {
-        await GetAudioLevel();
+        AudioLevel = MLiveImpl.GetAudioLevel();
     }
 
     internal async Task GetAudioLevel()
