@@ -92,6 +92,14 @@ public sealed partial class MainWindow : Window
         }
     }
 
+    /// <summary>
+    /// Opens the file named in the clicked text's Tag.
+    /// </summary>
+    private void TextBlock_OnMouseUp(object sender, MouseButtonEventArgs e)
+    {
+        TextBlock_OnMouseUp((string)((FrameworkElement)sender).Tag);
+    }
+
     private void Window_OnMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
     {
         if (e.LeftButton == MouseButtonState.Pressed)

@@ -100,6 +100,7 @@ public class UnansweredServerTests
         var views = new ViewsGraph();
 
         await views.Recording.GetClipRecording();
+        views.Channels.StartStreamingCmd.Execute(null);
         views.Microphone.StartCmd.Execute(null);
         views.Directories.InitializeCmd.Execute(null);
 
@@ -107,5 +108,6 @@ public class UnansweredServerTests
         Assert.True(await views.StatusChecker.CheckAsync());
         await Eventually.True(() => views.Microphone.IsAudioConnected == false && views.Directories.IsInitialized);
         Assert.Empty(views.Directories.Directories);
+        await Eventually.True(() => views.Notices.MessageQueue.Pending.Contains("The capture server is not responding."));
     }
 }
