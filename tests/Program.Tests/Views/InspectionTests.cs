@@ -28,7 +28,6 @@ public class InspectionTests : IClassFixture<DvrHostFixture>
         await Eventually.True(() => views.RecentInspections.RecentInspections.Count == 2);
         DirectoryNode first = views.RecentInspections.RecentInspections[0];
         Assert.Equal(Path.Combine(host.Root, "inspections", "dive-01"), first.GetFullPath());
-        Assert.Equal(AudioTransitionerService.InspectionSlide, views.Transitioner.ActiveSlideIndex);
 
         views.RecentInspections.RemoveProjectCmd.Execute(first);
 
@@ -109,5 +108,22 @@ public class UnansweredServerTests
         await Eventually.True(() => views.Microphone.IsAudioConnected == false && views.Directories.IsInitialized);
         Assert.Empty(views.Directories.Directories);
         await Eventually.True(() => views.Notices.MessageQueue.Pending.Contains("The capture server is not responding."));
+    }
+}
+
+[Collection("DvrHost")]
+public class ConnectionTests
+{
+    [Fact]
+    public void ConnectionStateMovesTheWindowBetweenItsSlides()
+    {
+        var views = new ViewsGraph();
+
+        views.Connection.IsConnected = true;
+        Assert.Equal(AudioTransitionerService.InspectionSlide, views.Transitioner.ActiveSlideIndex);
+
+        views.Connection.DisonnectCmd.Execute(null);
+        Assert.False(views.Connection.IsConnected);
+        Assert.Equal(AudioTransitionerService.ConnectionSlide, views.Transitioner.ActiveSlideIndex);
     }
 }
