@@ -7,7 +7,6 @@ using DravaFen.Features.Recording;
 using DravaFen.Services;
 using DravaFen.ViewModels;
 using SoldeNiaTools.DVR.Features.Encoding;
-using SoldeNiaTools.Interfaces;
 using SoldeNiaTools.SoldeNiaLive.ViewModels;
 using Xunit;
 
@@ -15,13 +14,6 @@ namespace Program.Tests.DravaFen;
 
 public class SettingsTests
 {
-    private sealed class ImmediateDispatcher : IDispatcher
-    {
-        public T Invoke<T>(Func<T> input) => input();
-
-        public void Invoke(Action input) => input();
-    }
-
     [Fact]
     public async Task GlobalFlagsReachEveryChannelAndARestoreAndTheModeCommandsSetThem()
     {
@@ -30,7 +22,7 @@ public class SettingsTests
         var writers = new[] { new SoldeNiaWriter(), new SoldeNiaWriter() };
         var previews = new[] { new PreviewVM(), new PreviewVM() };
         var recorders = new[] { new SoldeNiaRecorder(), new SoldeNiaRecorder() };
-        var settings = new GlobalSettingsVM(inputs, streams, writers, previews, recorders, new ImmediateDispatcher(), 2);
+        var settings = new GlobalSettingsVM(inputs, streams, writers, previews, recorders, new InlineDispatcher(), 2);
 
         settings.RestartOnFailure = true;
         await settings.ApplySettingsAsync(new GlobalSettingsVM
