@@ -16,6 +16,11 @@ namespace SoldeNia.Core.Models
             Environment = environment;
         }
 
+        public SoldeNiaVersion(int major, int minor, int revision, DeploymentEnvironments environment)
+            : this(major, minor, revision, 0, environment)
+        {
+        }
+
         public int Major { get; }
 
         public int Minor { get; }
@@ -43,6 +48,14 @@ namespace SoldeNia.Core.Models
                 m.Groups[3].Success ? int.Parse(m.Groups[3].Value) : 0, m.Groups[4].Success ? int.Parse(m.Groups[4].Value) : 0, environment);
             return true;
         }
+
+        /// <summary>Orders by major, minor, revision and build.</summary>
+        public static bool operator <(SoldeNiaVersion left, SoldeNiaVersion right) => Compare(left, right) < 0;
+
+        public static bool operator >(SoldeNiaVersion left, SoldeNiaVersion right) => Compare(left, right) > 0;
+
+        private static int Compare(SoldeNiaVersion left, SoldeNiaVersion right)
+            => (left.Major, left.Minor, left.Revision, left.Build).CompareTo((right.Major, right.Minor, right.Revision, right.Build));
 
         public override string ToString() => $"{Major}.{Minor}.{Revision}.{Build}";
     }

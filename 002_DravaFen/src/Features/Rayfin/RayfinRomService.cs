@@ -16,7 +16,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Text.RegularExpressions;
 using DravaFen.Helpers;
-using DravaFen.Features.Settings;
 using SoldeNiaTools.Interfaces;
 
 namespace DravaFen.Features.Rayfin
