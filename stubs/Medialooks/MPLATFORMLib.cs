@@ -9,6 +9,11 @@ namespace MPLATFORMLib
     {
     }
 
+    /// <summary>An object other engine objects can take their picture and sound from.</summary>
+    public interface IMPlugins
+    {
+    }
+
     public interface IMAudio
     {
         void AudioTracksGetCount(out int pnCount);
@@ -41,7 +46,7 @@ namespace MPLATFORMLib
         }
     }
 
-    public class MObjectBase : IMObject, IMAudio
+    public class MObjectBase : IMObject, IMPlugins, IMAudio
     {
         public MAudioTrack AudioTrack { get; } = new();
 
@@ -79,9 +84,26 @@ namespace MPLATFORMLib
             StartedWith = pSourceObject;
             IsStarted = true;
         }
+
+        public void ObjectClose()
+        {
+            IsStarted = false;
+        }
     }
 
     public class MLiveClass : MObjectBase
+    {
+    }
+
+    public class MMixerClass : MObjectBase
+    {
+    }
+
+    public class MPreviewClass : MObjectBase
+    {
+    }
+
+    public class MWebRTC_PluginClass : MObjectBase
     {
     }
 

@@ -1,9 +1,9 @@
 using Microsoft.AspNetCore.SignalR.Client;
-using SubC.Core.Extensions;
-using SubC.Core.Models;
-using SubC.Standard.Extensions;
+using SoldeNia.Core.Extensions;
+using SoldeNia.Core.Models;
+using SoldeNia.Standard.Extensions;
 using DravaFen.Features.Channels;
-using SubCTools.Interfaces;
+using SoldeNiaTools.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

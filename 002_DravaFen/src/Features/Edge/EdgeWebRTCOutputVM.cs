@@ -3,17 +3,16 @@ using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Ioc;
 using MPLATFORMLib;
 using Newtonsoft.Json;
-using SubC.Core.Desktop.Messaging.Interfaces;
-using SubC.Standard.Attributes;
-using SubC.Standard.Interfaces;
+using SoldeNia.Core.Desktop.Messaging.Interfaces;
+using SoldeNia.Standard.Attributes;
+using SoldeNia.Standard.Interfaces;
 using DravaFen.Services;
-using DravaFen.UI.Inspector.Converters;
-using SubCTools.Attributes;
-using SubCTools.Converters;
-using SubCTools.Interfaces;
-using SubCTools.SubCLive.Interfaces;
-using SubCTools.SubCLive.Models;
-using SubCTools.SubCLive.Services;
+using SoldeNiaTools.Attributes;
+using SoldeNiaTools.Converters;
+using SoldeNiaTools.Interfaces;
+using SoldeNiaTools.SoldeNiaLive.Interfaces;
+using SoldeNiaTools.SoldeNiaLive.Models;
+using SoldeNiaTools.SoldeNiaLive.Services;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -35,8 +34,8 @@ namespace DravaFen.Features.Edge
 		private readonly EdgeDataOutputService dataOutput;
 		private readonly IDialogService dialogService;
 		private readonly EdgeServerModel model;
-		private readonly SubCWebRTCOutput output;
-		private readonly SubCPreview preview;
+		private readonly SoldeNiaWebRTCOutput output;
+		private readonly SoldeNiaPreview preview;
 		private readonly VideoScalingService scaler;
 		private string address;
 		/// <summary>
@@ -67,8 +66,8 @@ namespace DravaFen.Features.Edge
 
 		[PreferredConstructor]
 		public EdgeWebRTCOutputVM(
-			SubCPreview preview,
-			SubCWebRTCOutput output,
+			SoldeNiaPreview preview,
+			SoldeNiaWebRTCOutput output,
 			EdgeServerModel model,
 			VideoScalingService scaler,
 			EdgeDataOutputService dataOutput,
@@ -219,7 +218,7 @@ namespace DravaFen.Features.Edge
 		public string Room { get; }
 
 		[JsonIgnore]
-		public ISubCStream SelectedStreamer
+		public ISoldeNiaStream SelectedStreamer
 		{
 			get => output;
 			set { }

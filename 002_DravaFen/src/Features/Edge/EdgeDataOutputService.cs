@@ -1,0 +1,14 @@
+namespace DravaFen.Features.Edge
+{
+    /// <summary>
+    /// The data that goes out with a channel's edge stream, on while the stream is published.
+    /// </summary>
+    public class EdgeDataOutputService
+    {
+        public bool IsStarted { get; private set; }
+
+        public void Start() => IsStarted = true;
+
+        public void Stop() => IsStarted = false;
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the maker's SoldeNiaTools.SoldeNiaLive.Interfaces: a stream sent out of the program
+// with its bit rate (kbit/s) and encoder.
+namespace SoldeNiaTools.SoldeNiaLive.Interfaces
+{
+    public interface ISoldeNiaStream
+    {
+        int BitRate { get; set; }
+
+        string Encoder { get; set; }
+    }
+}

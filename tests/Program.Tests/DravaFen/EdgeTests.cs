@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Net;
+using System.Text.Json;
+using System.Threading.Tasks;
+using DravaFen.Features.Edge;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.SignalR;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using MPLATFORMLib;
+using SoldeNiaTools.SoldeNiaLive.Models;
+using SoldeNiaTools.SoldeNiaLive.Services;
+using Xunit;
+
+namespace Program.Tests.DravaFen;
+
+public class EdgeTests
+{
+    /// <summary>An edge server's hub: asks each machine for its identity, lists them, and passes a
+    /// question on to a machine and its answer back.</summary>
+    public class EdgeHub(ConcurrentDictionary<string, Dictionary<string, string>> identities) : Hub
+    {
+        public override Task OnConnectedAsync() => Clients.Caller.SendAsync("GetIdentity");
+
+        public void RegisterIdentity(Dictionary<string, string> identity) => identities[Context.ConnectionId] = identity;
+
+        public IEnumerable<Dictionary<string, string>> GetIdentities() => identities.Values;
+
+        public Task<JsonElement> GetFromPeer(string connectionId, string name) => Clients.Client(connectionId).InvokeAsync<JsonElement>(name, Context.ConnectionAborted);
+    }
+
+    [Fact]
+    public async Task ARefreshFindsTheChannelAnotherMachinePublishesAtTheEdgeServersAddress()
+    {
+        var identities = new ConcurrentDictionary<string, Dictionary<string, string>>();
+        var builder = WebApplication.CreateSlimBuilder();
+        builder.WebHost.UseUrls("http://127.0.0.1:0");
+        builder.Logging.ClearProviders();
+        builder.Services.AddSignalR();
+        builder.Services.AddSingleton(identities);
+        await using var app = builder.Build();
+        app.MapHub<EdgeHub>("/controllerhub");
+        await app.StartAsync();
+        string server = new Uri(app.Urls.First()).Authority;
+
+        var plugin = new MWebRTC_PluginClass();
+        var data = new EdgeDataOutputService();
+        var model = new EdgeServerModel { Address = IPAddress.Parse("192.0.2.10"), Port = 44301 };
+        var output = new EdgeWebRTCOutputVM(new SoldeNiaPreview(), new SoldeNiaWebRTCOutput(plugin), model, new VideoScalingService(), data, null, new InlineDispatcher(), 2);
+        var publisher = new EdgeSourcesService(new(), new[] { (output, (Func<string>)(() => "Bow camera")) }, new InlineDispatcher());
+        var viewer = new EdgeSourcesService(new ObservableCollection<EdgeSource>(), Array.Empty<(EdgeWebRTCOutputVM, Func<string>)>(), new InlineDispatcher());
+
+        await output.StartAsync();
+        Assert.True(output.IsStreaming);
+        Assert.True(data.IsStarted);
+        Assert.Equal($"https://192.0.2.10:44301/{output.Room}/{output.Key}", output.Address);
+        Assert.Equal(("ws://192.0.2.10:8188", output.Address), (plugin.Props["multicast_server"], plugin.Props["subc:address"]));
+        Assert.EndsWith("-2", output.Key);
+
+        await publisher.ConnectAsync(server, false);
+        await viewer.ConnectAsync(server, false);
+        await Eventually.True(() => identities.Count == 2);
+        await viewer.RefreshAsync();
+
+        var source = Assert.Single(viewer.EdgeSources);
+        Assert.Equal(publisher.GetHubConnection().ConnectionId, source.Identity.ConnectionId);
+        var channel = Assert.Single(source.Channels);
+        Assert.Equal(("Bow camera", 2, "127.0.0.1", 44301, true), (channel.Name, channel.Index, channel.Address, channel.Port, channel.IsStreaming));
+        Assert.Equal((output.Room, output.Key), (channel.Room, channel.Key));
+
+        await viewer.DisconnectAsync();
+        await publisher.DisconnectAsync();
+        Assert.False(viewer.IsConnected);
+        Assert.False(output.IsStreaming);
+        Assert.False(data.IsStarted);
+    }
+}
