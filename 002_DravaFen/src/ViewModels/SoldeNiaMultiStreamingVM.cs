@@ -1,4 +1,10 @@
 using GalaSoft.MvvmLight;
+using SoldeNia.Core.Enums;
+using SoldeNia.Standard.Models;
+using SoldeNiaTools.SoldeNiaLive.Interfaces;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Threading.Tasks;
 
 namespace DravaFen.ViewModels
 {
@@ -7,7 +13,31 @@ namespace DravaFen.ViewModels
     /// </summary>
     public class SoldeNiaMultiStreamingVM : ObservableObject
     {
+        private bool? isStreaming = false;
         private bool streamOnStart;
+
+        public int DataEmbedFrequency { get; set; }
+
+        public double FrameRate { get; set; }
+
+        public bool IsDataEmbedded { get; set; }
+
+        public bool? IsStreaming { get => isStreaming; private set => Set(ref isStreaming, value); }
+
+        /// <summary>The cloud presentation the stream goes to.</summary>
+        public Presentation Presentation { get; set; }
+
+        public Size Resolution { get; set; }
+
+        /// <summary>The streamer in use, for example WebRTC or SRT.</summary>
+        public ISoldeNiaStream SelectedStreamer { get; set; }
+
+        public Server SelectedServer { get; set; }
+
+        /// <summary>The cloud's servers the stream can go to.</summary>
+        public IEnumerable<Server> Servers { get; set; } = new List<Server>();
+
+        public Size SourceResolution { get; set; }
 
         /// <summary>
         /// Whether streaming starts when the program opens.
@@ -16,6 +46,26 @@ namespace DravaFen.ViewModels
         {
             get => streamOnStart;
             set => Set(nameof(StreamOnStart), ref streamOnStart, value);
+        }
+
+        public TransmissionTypes TransmissionType { get; private set; }
+
+        /// <summary>The stream's key on the cloud: the presentation's, empty without one.</summary>
+        public string GetStreamKey() => Presentation is null ? string.Empty : Presentation.Id.ToString();
+
+        public void SetTransmissionType(TransmissionTypes transmissionType) => TransmissionType = transmissionType;
+
+        /// <summary>Streams to the presentation, which only the cloud can take.</summary>
+        public Task StartAsync()
+        {
+            IsStreaming = false;
+            return Task.CompletedTask;
+        }
+
+        public Task StopAsync()
+        {
+            IsStreaming = false;
+            return Task.CompletedTask;
         }
     }
 }

@@ -1,5 +1,7 @@
 // Stand-in for the maker's SoldeNiaTools.SoldeNiaLive.Interfaces: a stream sent out of the program
-// with its bit rate (kbit/s) and encoder.
+// with its bit rate (kbit/s), encoder and the way it is sent.
+using SoldeNia.Core.Enums;
+
 namespace SoldeNiaTools.SoldeNiaLive.Interfaces
 {
     public interface ISoldeNiaStream
@@ -7,5 +9,7 @@ namespace SoldeNiaTools.SoldeNiaLive.Interfaces
         int BitRate { get; set; }
 
         string Encoder { get; set; }
+
+        TransmissionTypes TransmissionType { get; }
     }
 }

@@ -12,7 +12,7 @@ namespace SoldeNiaTools.SoldeNiaLive.Models
 
         public event EventHandler<bool?> IsStartedChanged;
 
-        public string Address { get; private set; }
+        public string Address { get; private set; } = string.Empty;
 
         public string Parameters { get; private set; }
 

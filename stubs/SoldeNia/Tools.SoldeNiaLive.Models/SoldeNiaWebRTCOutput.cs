@@ -3,6 +3,7 @@
 using System;
 using System.Threading.Tasks;
 using MPLATFORMLib;
+using SoldeNia.Core.Enums;
 using SoldeNiaTools.Interfaces;
 using SoldeNiaTools.SoldeNiaLive.Interfaces;
 
@@ -24,6 +25,8 @@ namespace SoldeNiaTools.SoldeNiaLive.Models
         public string Encoder { get; set; }
 
         public bool? IsStarted => plugin.IsStarted;
+
+        public TransmissionTypes TransmissionType => TransmissionTypes.WebRTC;
 
         public void PropsSet(string name, string value) => plugin.PropsSet(name, value);
 

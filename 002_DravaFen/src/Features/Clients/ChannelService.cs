@@ -1,9 +1,7 @@
 using SoldeNia.Core.Enums;
 using SoldeNia.Core.Features.Client;
 using SoldeNia.Core.Models;
-using DravaFen.Api.Interfaces;
 using DravaFen.Features.Channels;
-using DravaFen.Features.Proxy;
 using DravaFen.Features.Rayfin;
 using DravaFen.Services;
 using DravaFen.ViewModels;
@@ -209,7 +207,7 @@ public class ChannelService
                         try
                         {
                             rayfinSource.IPAddress = channel.RayfinInputState.IP;
-                            await rayfinSource.StartAsync();
+                            await rayfinSource.StartAsync(channel.RayfinInputState.IP);
                         }
                         catch
                         {

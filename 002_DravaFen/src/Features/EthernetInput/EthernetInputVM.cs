@@ -104,8 +104,13 @@ namespace DravaFen.Features.EthernetInput
             IsStarted = fileClass.IsStarted;
         }
 
+        /// <summary>Stops the stream; an input already stopped stays as it is.</summary>
         public async Task StopAsync()
         {
+            if (IsStarted == false)
+            {
+                return;
+            }
             IsStarted = null;
             await fileClass.StopAsync();
             IsStarted = fileClass.IsStarted;

@@ -1,0 +1,11 @@
+// Stand-in for the maker's SoldeNia.Standard.Models: a presentation of the cloud, which channels
+// stream to.
+namespace SoldeNia.Standard.Models
+{
+    public class Presentation
+    {
+        public int Id { get; set; }
+
+        public bool IsArchived { get; set; }
+    }
+}
