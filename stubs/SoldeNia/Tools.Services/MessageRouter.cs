@@ -1,0 +1,16 @@
+// Stand-in for the maker's SoldeNiaTools.Services: the program's one message router.
+using System;
+using SoldeNiaTools.Communicators.DataTypes;
+using SoldeNiaTools.Messaging.Interfaces;
+
+namespace SoldeNiaTools.Services
+{
+    public class MessageRouter : IMessageRouter
+    {
+        public static MessageRouter Instance { get; } = new();
+
+        public event EventHandler<CommunicationData> Routed;
+
+        public void Route(object sender, CommunicationData data) => Routed?.Invoke(sender, data);
+    }
+}
