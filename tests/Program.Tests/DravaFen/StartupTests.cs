@@ -66,6 +66,20 @@ public class StartupTests
     }
 
     [Fact]
+    public void AProgressEntryShowsUntilItsConditionTurnsTrue()
+    {
+        var progress = new SimpleIoc().CreateInstance<ProgressService>();
+        bool loading = true;
+        progress.Add(new Tuple<Func<bool>, string>(() => !loading, "Loading settings..."));
+        progress.Add(new Tuple<Func<bool>, string>(() => false, "Initializing:"));
+        Assert.Equal("Loading settings..." + Environment.NewLine + "Initializing:", progress.Text);
+
+        loading = false;
+        progress.EvaluateTriggers();
+        Assert.Equal("Initializing:", progress.Text);
+    }
+
+    [Fact]
     public async Task DataInputsReachTheRoutingsOutputsAndSetTheDataClock()
     {
         var ioc = new SimpleIoc();
