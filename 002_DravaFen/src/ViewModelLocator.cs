@@ -174,7 +174,7 @@ namespace DravaFen
         private RayfinControlVM rayfinControl;
         private List<DataDefinition> definitions = new();
 
-        private TagsVM tagsVM;
+        private TagInsertViewModel tagsVM;
         private List<SoldeNiaRecorder> recorders = new();
         private MultiRayfinRecordingVM multiRayfinRecordingVM;
         private PictureTakingVM pictureTakingVM;
@@ -435,7 +435,7 @@ namespace DravaFen
             set => Set(nameof(SignInVM), ref signInVM, value);
         }
 
-        public SnackbarVM SnackbarVM { get; private set; }
+        public SnackbarServiceHolder SnackbarVM { get; private set; }
 
         public StreamLogInService StreamLoginService
         {
@@ -449,7 +449,7 @@ namespace DravaFen
             set => Set(nameof(StreamTransitionerService), ref streamTransitionerService, value);
         }
 
-        public TagsVM TagsVM
+        public TagInsertViewModel TagsVM
         {
             get => tagsVM;
             set => Set(nameof(TagsVM), ref tagsVM, value);
@@ -646,13 +646,13 @@ namespace DravaFen
         private async Task RegisterBaseServicesAsync()
         {
 
-            ioc.Register<IDispatcher>(() => new DVRODispatcher());
+            ioc.Register<IDispatcher>(() => new DispatcherInvoker());
             ProgressService = ioc.CreateInstance<ProgressService>();
             ProgressService.Run();
             ProgressService.Add(new Tuple<Func<bool>, string>(() => !IsInitializing, "Initializing:"));
             ioc.Register(() => ProgressService);
-            SnackbarService snackbarService = new();
-            SnackbarVM = new SnackbarVM(snackbarService);
+            NotificationHost snackbarService = new();
+            SnackbarVM = new SnackbarServiceHolder(snackbarService);
             ioc.Register(() => snackbarService);
             ioc.Register<ProxyVM>();
 
@@ -809,7 +809,7 @@ namespace DravaFen
                 DataRoutingVM = ioc.CreateInstance<DataRoutingVM>(ioc.GetInstance<DataRoutingService>(), 0);
                 settingsService.Register(DataRoutingVM);
             }
-            TagsVM = new TagsVM();
+            TagsVM = new TagInsertViewModel();
             OnCompleted();
         }
 
