@@ -79,6 +79,34 @@ namespace MPLATFORMLib
             StartedWith = pSourceObject;
             IsStarted = true;
         }
+
+        public virtual void ObjectClose()
+        {
+            IsStarted = false;
+        }
+
+        /// <summary>The formats set by type; an unset one reads as empty.</summary>
+        public Dictionary<eMFormatType, M_AUD_PROPS> AudioFormats { get; } = new();
+
+        public Dictionary<eMFormatType, M_VID_PROPS> VideoFormats { get; } = new();
+
+        public void FormatAudioGet(eMFormatType eType, out M_AUD_PROPS pAudProps, out int pnBytesPerSec, out string pbsLayout)
+        {
+            AudioFormats.TryGetValue(eType, out pAudProps);
+            pnBytesPerSec = pAudProps.nChannels * pAudProps.nBitsPerSample / 8 * pAudProps.nSamplesPerSec;
+            pbsLayout = string.Empty;
+        }
+
+        public void FormatAudioSet(eMFormatType eType, ref M_AUD_PROPS pAudProps) => AudioFormats[eType] = pAudProps;
+
+        public void FormatVideoGet(eMFormatType eType, out M_VID_PROPS pVidProps, out int pnAvgTimePerFrame, out string pbsLayout)
+        {
+            VideoFormats.TryGetValue(eType, out pVidProps);
+            pnAvgTimePerFrame = 0;
+            pbsLayout = string.Empty;
+        }
+
+        public void FormatVideoSet(eMFormatType eType, ref M_VID_PROPS pVidProps) => VideoFormats[eType] = pVidProps;
     }
 
     public class MLiveClass : MObjectBase
@@ -96,5 +124,114 @@ namespace MPLATFORMLib
             WriterName = bsName;
             WriterProps = bsProps;
         }
+    }
+
+    public enum eMFormatType
+    {
+        eMFT_Input,
+        eMFT_Output,
+        M_FORMAT_TYPE_NATIVE,
+        M_FORMAT_TYPE_INTERMEDIATE,
+        M_FORMAT_TYPE_REQUIRED_ACTIVE,
+        M_FORMAT_TYPE_MIDDLEWARE_NATIVE,
+    }
+
+    public enum eMState
+    {
+        M_STATE_CLOSED,
+        M_STATE_PLAYING,
+    }
+
+    public enum eMVideoFormat
+    {
+        MVID_FULL_HD_5994P,
+    }
+
+    public struct M_AUD_PROPS
+    {
+        public int nChannels;
+        public int nBitsPerSample;
+        public int nSamplesPerSec;
+
+        public override string ToString() => $"{nChannels} ch {nBitsPerSample} bit {nSamplesPerSec} Hz";
+    }
+
+    public struct M_VID_PROPS
+    {
+        public eMVideoFormat eVideoFormat;
+    }
+
+    /// <summary>A file or network source: it keeps its name and plays once started.</summary>
+    public class MFileClass : MObjectBase
+    {
+        public string FileName { get; private set; }
+
+        public string FileProps { get; private set; }
+
+        public void FileNameSet(string bsFileName, string bsProps)
+        {
+            FileName = bsFileName;
+            FileProps = bsProps;
+        }
+
+        public virtual void FilePlayStart() => ObjectStart(null);
+
+        public void ObjectStateGet(out eMState peState) => peState = IsStarted ? eMState.M_STATE_PLAYING : eMState.M_STATE_CLOSED;
+    }
+
+    public class MItem
+    {
+        public string Id { get; init; }
+
+        public object Source { get; init; }
+    }
+
+    public interface IMElements
+    {
+        void ElementsAdd(string bsID, string bsType, string bsProps, out MElement ppElement, double dblTimeForChange);
+    }
+
+    /// <summary>A scene element of a mixer: its type, its properties and the elements inside it.</summary>
+    public class MElement : IMElements
+    {
+        public string Type { get; init; }
+
+        public string Props { get; init; }
+
+        public List<MElement> Elements { get; } = new();
+
+        public void ElementsAdd(string bsID, string bsType, string bsProps, out MElement ppElement, double dblTimeForChange)
+        {
+            ppElement = new MElement { Type = bsType, Props = bsProps };
+            Elements.Add(ppElement);
+        }
+    }
+
+    /// <summary>A mixer: the streams added to it and its scene, whose root element is at index 0.</summary>
+    public class MMixerClass : MFileClass
+    {
+        public List<MItem> Streams { get; } = new();
+
+        public MElement Scene { get; } = new() { Type = "scene" };
+
+        public bool IsPreviewEnabled { get; private set; }
+
+        public void ElementsGetByIndex(int nIndex, out MElement ppElement) => ppElement = nIndex == 0 ? Scene : null;
+
+        public void StreamsAdd(string bsStreamID, object pSource, string bsFileName, string bsParams, out MItem ppItem, double dblTimeForChange)
+        {
+            ppItem = new MItem { Id = bsStreamID, Source = pSource };
+            Streams.Add(ppItem);
+        }
+
+        public void StreamsGetCount(out int pnCount) => pnCount = Streams.Count;
+
+        public void StreamsRemoveByIndex(int nIndex, int nReserved, double dblTimeForChange) => Streams.RemoveAt(nIndex);
+
+        public void PreviewEnable(string bsChannel, int bAudio, int bVideo) => IsPreviewEnabled = bVideo != 0;
+    }
+
+    public class MWebRTC_PluginClass : MObjectBase
+    {
     }
 }

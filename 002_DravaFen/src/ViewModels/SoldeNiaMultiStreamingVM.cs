@@ -1,4 +1,8 @@
 using GalaSoft.MvvmLight;
+using DravaFen.Services;
+using SoldeNiaTools.SoldeNiaLive.Interfaces;
+using System;
+using System.Collections.Generic;
 
 namespace DravaFen.ViewModels
 {
@@ -8,6 +12,29 @@ namespace DravaFen.ViewModels
     public class SoldeNiaMultiStreamingVM : ObservableObject
     {
         private bool streamOnStart;
+
+        public SoldeNiaMultiStreamingVM()
+        {
+        }
+
+        /// <summary>
+        /// The streamers send the channel's inputs.
+        /// </summary>
+        public SoldeNiaMultiStreamingVM(IEnumerable<ISoldeNiaStream> streamers, IEnumerable<IPreviewInput> inputs, int id, FileLoggingService logger)
+        {
+            Streamers = streamers;
+            Inputs = inputs;
+            Id = id;
+            Logger = logger;
+        }
+
+        public int Id { get; }
+
+        public IEnumerable<IPreviewInput> Inputs { get; } = Array.Empty<IPreviewInput>();
+
+        public FileLoggingService Logger { get; }
+
+        public IEnumerable<ISoldeNiaStream> Streamers { get; } = Array.Empty<ISoldeNiaStream>();
 
         /// <summary>
         /// Whether streaming starts when the program opens.

@@ -1,17 +1,71 @@
-// Stand-in for the maker's SoldeNiaTools.DVR.Features.Encoding: a channel's encoder, here only
-// whether it scales its output down.
+// Stand-in for the maker's SoldeNiaTools.DVR.Features.Encoding: a channel's encoder, which names
+// the engine's writer after the file it records and hands it the source; it measures how long it
+// has written. The engine writes no file.
+using System;
 using GalaSoft.MvvmLight;
+using MPLATFORMLib;
+using SoldeNiaTools.Interfaces;
 
 namespace SoldeNiaTools.DVR.Features.Encoding
 {
-    public class SoldeNiaWriter : ObservableObject
+    public class SoldeNiaWriter : ObservableObject, IRecordingTimer
     {
+        private readonly string format;
+        private readonly MWriterClass writer;
+        private readonly PrecisionTimer timer = new();
         private bool forceScaling;
+
+        public SoldeNiaWriter()
+        {
+        }
+
+        public SoldeNiaWriter(string format, MWriterClass writer)
+        {
+            this.format = format;
+            this.writer = writer;
+            timer.Tick += (_, _) => RecordingDurationChanged?.Invoke(this, timer.Duration);
+        }
+
+        public event EventHandler<TimeSpan> RecordingDurationChanged;
 
         public bool ForceScaling
         {
             get => forceScaling;
             set => Set(ref forceScaling, value);
+        }
+
+        /// <summary>Whether the encoder splits the recording into files by itself.</summary>
+        public bool IsSplittingEnabled { get; set; } = true;
+
+        /// <summary>The file being written, or the last one written.</summary>
+        public string Filename { get; private set; }
+
+        /// <summary>Starts writing the source to the path with the format's extension; gives the file name.</summary>
+        public string Start(object source, string path)
+        {
+            Open(path);
+            writer.ObjectStart(source);
+            timer.Start();
+            return Filename;
+        }
+
+        /// <summary>Goes on writing to a new file; gives its name.</summary>
+        public string Split(string path)
+        {
+            Open(path);
+            return Filename;
+        }
+
+        public void Stop()
+        {
+            timer.Stop();
+            writer.ObjectClose();
+        }
+
+        private void Open(string path)
+        {
+            Filename = $"{path}.{format}";
+            writer.WriterNameSet(Filename, $"format='{format}'");
         }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the maker's SoldeNiaTools.Enums: the states of a recorder.
+// Stand-in for the maker's SoldeNiaTools.Enums: the states of a recorder. Idle, Waiting and
+// Recording keep the numbers a server reports; a stopped recorder is idle.
 namespace SoldeNiaTools.Enums
 {
     public enum RecordingStates
@@ -6,5 +7,9 @@ namespace SoldeNiaTools.Enums
         Idle,
         Waiting,
         Recording,
+        Starting,
+        Started,
+        RecordingStalled,
+        Stopped = Idle,
     }
 }

@@ -1,7 +1,14 @@
 // Stand-in for the maker's SoldeNiaTools.SoldeNiaLive.ViewModels: a channel's preview, which
-// the media engine would render; here it keeps its started state.
+// the media engine would render; here it keeps its started state, and a snapshot of it is a black
+// frame, the engine showing no picture.
+using System;
+using System.IO;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight;
+using SixLabors.ImageSharp;
+using SixLabors.ImageSharp.PixelFormats;
+using SoldeNia.Core.Enums;
+using SoldeNiaTools.SoldeNiaLive.Models;
 
 namespace SoldeNiaTools.SoldeNiaLive.ViewModels
 {
@@ -10,10 +17,35 @@ namespace SoldeNiaTools.SoldeNiaLive.ViewModels
         private bool isStarted = true;
         private bool isSoftwareFallbackEnabled;
 
+        public PreviewVM()
+        {
+        }
+
+        /// <summary>A channel's preview, started while its engine preview is.</summary>
+        public PreviewVM(SoldeNiaPreview preview, int id)
+        {
+            Preview = preview;
+            Id = id;
+            isStarted = preview.IsStarted == true;
+            preview.IsStartedChanged += (_, e) => IsStarted = e == true;
+        }
+
+        public event EventHandler<bool> IsStartedChanged;
+
+        public int Id { get; }
+
+        public SoldeNiaPreview Preview { get; }
+
         public bool IsStarted
         {
             get => isStarted;
-            private set => Set(ref isStarted, value);
+            private set
+            {
+                if (Set(ref isStarted, value))
+                {
+                    IsStartedChanged?.Invoke(this, value);
+                }
+            }
         }
 
         /// <summary>Whether the preview may render in software when the graphics card cannot.</summary>
@@ -25,8 +57,32 @@ namespace SoldeNiaTools.SoldeNiaLive.ViewModels
 
         public Task StopAsync()
         {
+            Preview?.Stop();
             IsStarted = false;
             return Task.CompletedTask;
+        }
+
+        /// <summary>The current frame, full HD, in the given file type; none while stopped.</summary>
+        public async Task<Stream> TakeSnapshotAsync(ImageFileTypes type)
+        {
+            if (!IsStarted)
+            {
+                return null;
+            }
+
+            using Image<Rgb24> frame = new(1920, 1080);
+            MemoryStream stream = new();
+            if (type == ImageFileTypes.Png)
+            {
+                await frame.SaveAsPngAsync(stream);
+            }
+            else
+            {
+                await frame.SaveAsJpegAsync(stream);
+            }
+
+            stream.Position = 0;
+            return stream;
         }
     }
 }

@@ -2,7 +2,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using MPLATFORMLib;
 using DravaFen.Features.Rayfin;
-using SubCTools.SubCLive.Models;
+using SoldeNiaTools.SoldeNiaLive.Models;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -16,7 +16,7 @@ namespace DravaFen.Features.Grid
     /// </summary>
     public class GridMixerService : ObservableObject
     {
-        private readonly IEnumerable<SubCPreview> inputs;
+        private readonly IEnumerable<SoldeNiaPreview> inputs;
         private readonly MMixerClass mixer;
         private int columns;
         private bool isPreviewing;
@@ -25,7 +25,7 @@ namespace DravaFen.Features.Grid
         private GridColumnConverter columnConverter = new GridColumnConverter();
         private GridRowConverter rowConverter = new GridRowConverter();
 
-        public GridMixerService(IEnumerable<SubCPreview> inputs)
+        public GridMixerService(IEnumerable<SoldeNiaPreview> inputs)
         {
             this.inputs = inputs;
 

@@ -1,7 +1,5 @@
 using GalaSoft.MvvmLight;
-using DravaFen.Features.Rayfin.Tally;
 using DravaFen.Features.Stills;
-using SubCTools.Models.Rayfin;
 
 namespace DravaFen.Features.Grid
 {

@@ -14,18 +14,11 @@ using Newtonsoft.Json;
 using SoldeNia.Core.Desktop.Messaging.Interfaces;
 using SoldeNia.Standard.Interfaces;
 using DravaFen.Features.EthernetInput;
-using DravaFen.Features.OverlayerInput.View;
-using DravaFen.Features.OverlayerInput.ViewModel;
-using DravaFen.LoggerHelper;
-using DravaFen.Messenger;
-using DravaFen.Messenger.Accessors;
-using DravaFen.PageFrame;
 using DravaFen.Services;
 using SoldeNiaTools.Interfaces;
 using SoldeNiaTools.SoldeNiaLive;
 using SoldeNiaTools.SoldeNiaLive.Models;
 using SoldeNiaTools.SubCUI;
-using SoldeNiaTools.SubCUI.CommonDialogs;
 
 namespace DravaFen.Features.Rayfin;
 
@@ -423,7 +416,7 @@ public class RayfinRTSPInputVM : EthernetInputVM, ISetting, IId
 
       if (match.Success)
       {
-         IPAddress.TryParse(match.Groups[1].Value, out ip);
+         System.Net.IPAddress.TryParse(match.Groups[1].Value, out ip);
       }
 
       return match.Success;

@@ -1,5 +1,4 @@
 using DravaFen.Features.Rayfin;
-using SoldeNiaTools.Converters;
 using System;
 using System.Windows.Data;
 using DravaFen.Services;

@@ -1,0 +1,17 @@
+// Stand-in for the maker's SoldeNiaTools.SoldeNiaLive.Models: a channel's SRT stream, sent through
+// the engine's writer; the engine sends nothing.
+using MPLATFORMLib;
+using SoldeNiaTools.SoldeNiaLive.Interfaces;
+
+namespace SoldeNiaTools.SoldeNiaLive.Models
+{
+    public class SRTStreamer : ISoldeNiaStream
+    {
+        public SRTStreamer(MWriterClass writer)
+        {
+            Writer = writer;
+        }
+
+        public MWriterClass Writer { get; }
+    }
+}
