@@ -1,4 +1,4 @@
-// Stand-in for the maker's SoldeNiaTools.Interfaces: a log that a service writes to.
+// Stand-in for the maker's SoldeNiaTools.Interfaces: a logger handed to the program's parts.
 namespace SoldeNiaTools.Interfaces
 {
     public interface ILogger

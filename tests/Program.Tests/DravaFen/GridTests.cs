@@ -147,8 +147,11 @@ public class GridTests
     [Fact]
     public async Task GridPathSourceReachesTheTemplatesOfEveryStartedCamera()
     {
-        RestHelper camera = new(new RayfinIPService { IPAddress = System.Net.IPAddress.Parse("127.0.0.3") });
-        RayfinService[] cameras = Enumerable.Range(1, 2).Select(i => new RayfinService(new RayfinRTSPInputVM(i), new RayfinFileVM(new RayfinFileService(camera)))).ToArray();
+        RayfinIPService ip = new() { IPAddress = System.Net.IPAddress.Parse("127.0.0.9") };
+        RestHelper rest = new(ip);
+        LaserSettingsVM laser = new(rest, new InlineDispatcher());
+        RayfinService[] cameras = Enumerable.Range(1, 2).Select(i => new RayfinService(new RayfinRTSPInputVM(i), new RayfinControlVM(new InlineDispatcher(), null, rest, i), ip,
+            new AuxDevicesVM(rest, 0, laser), new AuxDevicesVM(rest, 1, laser), new LEDSettingsVM(rest), laser, new RayfinFileVM(new RayfinFileService(rest), null))).ToArray();
         cameras[0].RayfinInput.IsStarted = true;
         PathService sample = new(new PathParsingService(0, () => "${channelname}", time, "Videos"));
         GridPathSourceVM vm = new(new GridPathSourceService(sample), null, null, null, cameras);

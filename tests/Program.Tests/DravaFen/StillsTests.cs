@@ -36,7 +36,7 @@ public class StillsTests
     {
         SoldeNiaPreview preview = new(1);
         preview.Start(new SoldeNiaFileClass());
-        RestHelper camera = new(new RayfinIPService { IPAddress = System.Net.IPAddress.Parse("127.0.0.3") });
+        RestHelper camera = new(new RayfinIPService { IPAddress = System.Net.IPAddress.Parse("127.0.0.9") });
         source = new(new IAsyncPictureTaker[] { new RayfinStillService(camera), new FrameGrabService(new PreviewVM(preview, 1), 1), new RayfinInternalStillService(camera) },
                      new InputMonitorService(new IPreviewInputVM[] { ethernet }), 1);
         path = new(new PathParsingService(1, () => "Bow", time, "Stills"));

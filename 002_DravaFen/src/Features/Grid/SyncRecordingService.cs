@@ -1,5 +1,6 @@
 using DravaFen.API.Interfaces;
 using DravaFen.Features.Stills;
+using DravaFen.Services;
 using SoldeNia.Core.Interfaces;
 using SoldeNiaTools.Enums;
 using System;

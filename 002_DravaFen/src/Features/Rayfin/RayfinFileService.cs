@@ -1,11 +1,10 @@
-using System.Net.Http;
 using System.Threading.Tasks;
 
 namespace DravaFen.Features.Rayfin
 {
     /// <summary>
-    /// The folder and file name templates the camera names its own stills and recordings with,
-    /// kept here and sent to the camera.
+    /// The folder and file name templates of the stills and recordings the camera keeps inside, as
+    /// last sent to it.
     /// </summary>
     public class RayfinFileService
     {
@@ -16,22 +15,20 @@ namespace DravaFen.Features.Rayfin
             this.restHelper = restHelper;
         }
 
-        public string? RecordingDirectoryTemplate { get; private set; }
+        public string RecordingDirectoryTemplate { get; private set; }
 
-        public string? RecordingFilenameTemplate { get; private set; }
+        public string RecordingFilenameTemplate { get; private set; }
 
-        public string? StillDirectoryTemplate { get; private set; }
+        public string StillDirectoryTemplate { get; private set; }
 
-        public string? StillFilenameTemplate { get; private set; }
+        public string StillFilenameTemplate { get; private set; }
 
-        public Task SetRecordingDirectoryTemplate(string template) => Send("/files/recording/directory", RecordingDirectoryTemplate = template);
+        public Task<bool> SetRecordingDirectoryTemplate(string template) => restHelper.SetCameraAsync("RecordingDirectoryTemplate", RecordingDirectoryTemplate = template);
 
-        public Task SetRecordingFilenameTemplate(string template) => Send("/files/recording/filename", RecordingFilenameTemplate = template);
+        public Task<bool> SetRecordingFilenameTemplate(string template) => restHelper.SetCameraAsync("RecordingFilenameTemplate", RecordingFilenameTemplate = template);
 
-        public Task SetStillDirectoryTemplate(string template) => Send("/files/still/directory", StillDirectoryTemplate = template);
+        public Task<bool> SetStillDirectoryTemplate(string template) => restHelper.SetCameraAsync("StillDirectoryTemplate", StillDirectoryTemplate = template);
 
-        public Task SetStillFilenameTemplate(string template) => Send("/files/still/filename", StillFilenameTemplate = template);
-
-        private Task<HttpResponseMessage> Send(string route, string template) => restHelper.RestPostAsync(route, new StringContent(template), 5000);
+        public Task<bool> SetStillFilenameTemplate(string template) => restHelper.SetCameraAsync("StillFilenameTemplate", StillFilenameTemplate = template);
     }
 }

@@ -1,11 +1,13 @@
+using SoldeNia.Core.Desktop.Messaging.Interfaces;
+
 namespace DravaFen.Features.Rayfin
 {
     /// <summary>
-    /// The camera's own media naming, as shown to the user.
+    /// The files the camera keeps inside.
     /// </summary>
     public class RayfinFileVM
     {
-        public RayfinFileVM(RayfinFileService rayfinFileService)
+        public RayfinFileVM(RayfinFileService rayfinFileService, IDialogService dialog)
         {
             RayfinFileService = rayfinFileService;
         }

@@ -1,18 +1,53 @@
+using System;
+using System.Net;
+
 namespace DravaFen.Features.Rayfin
 {
     /// <summary>
-    /// A channel's camera: its video input and its own media naming.
+    /// One channel's camera: its input and the parts that control it. The address the input
+    /// connects to is handed to the parts' RestHelper.
     /// </summary>
     public class RayfinService
     {
-        public RayfinService(RayfinRTSPInputVM rayfinInput, RayfinFileVM rayfinfileVM)
+        public RayfinService(RayfinRTSPInputVM rayfinInput,
+                             RayfinControlVM rayfinControl,
+                             RayfinIPService rayfinIPService,
+                             AuxDevicesVM auxDevicesVM0,
+                             AuxDevicesVM auxDevicesVM1,
+                             LEDSettingsVM ledSettings,
+                             LaserSettingsVM laserSettings,
+                             RayfinFileVM rayfinFileVM)
         {
             RayfinInput = rayfinInput;
-            RayfinfileVM = rayfinfileVM;
+            RayfinControl = rayfinControl;
+            AuxDevicesVM0 = auxDevicesVM0;
+            AuxDevicesVM1 = auxDevicesVM1;
+            LEDSettings = ledSettings;
+            LaserSettings = laserSettings;
+            RayfinfileVM = rayfinFileVM;
+
+            rayfinInput.IsStartedChanged += (_, started) =>
+            {
+                if (started == true && Uri.TryCreate(rayfinInput.RTSPAddress, UriKind.Absolute, out var address)
+                    && IPAddress.TryParse(address.Host, out var ip))
+                {
+                    rayfinIPService.IPAddress = ip;
+                }
+            };
         }
 
-        public RayfinRTSPInputVM RayfinInput { get; }
+        public AuxDevicesVM AuxDevicesVM0 { get; }
+
+        public AuxDevicesVM AuxDevicesVM1 { get; }
+
+        public LaserSettingsVM LaserSettings { get; }
+
+        public LEDSettingsVM LEDSettings { get; }
+
+        public RayfinControlVM RayfinControl { get; }
 
         public RayfinFileVM RayfinfileVM { get; }
+
+        public RayfinRTSPInputVM RayfinInput { get; }
     }
 }

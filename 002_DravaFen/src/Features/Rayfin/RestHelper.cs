@@ -1,5 +1,7 @@
 using System;
 using System.Net;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
@@ -45,6 +47,14 @@ namespace DravaFen.Features.Rayfin
         /// <summary>Posts to a route of this channel's camera.</summary>
         public Task<HttpResponseMessage> RestPostAsync(string route, HttpContent content, int timeout)
             => SendAsync(new HttpRequestMessage(HttpMethod.Post, GetUri(ipService.IPAddress, route)) { Content = content }, timeout);
+
+        /// <summary>Sends one camera setting, for example "ISO" 400; true when the camera took it.</summary>
+        public async Task<bool> SetCameraAsync(string name, object value)
+        {
+            var settings = new Dictionary<string, string> { { name, Convert.ToString(value, CultureInfo.InvariantCulture) } };
+            using var response = await RestPostAsync("/camera/update", new StringContent(JsonConvert.SerializeObject(settings)), 5000);
+            return response?.IsSuccessStatusCode == true;
+        }
 
         private static Uri GetUri(IPAddress ip, string route) => new($"http://{ip}:{Port}{route}");
 

@@ -1,8 +1,7 @@
 using DravaFen.Features.Stills;
-using DravaFen.Services;
 using System.IO;
 
-namespace DravaFen.Features.Grid
+namespace DravaFen.Services
 {
     /// <summary>
     /// Where grid-mode media go: the base folder, the folder template and the file name template,
