@@ -106,7 +106,7 @@ public sealed partial class DirectoryBrowserViewModel : ObservableObject {
                                 // node takes over the old node's children, so expanding the parent
                                 // again does not drop what was already opened.
                                 if (existing.Contains(folder, new DirectoryNameComparer())) {
-                                    folder.ReorderSubDirectories(existing.First(e => e.Equals(folder)).SubDirectories);
+                                    folder.ReorderSubDirectories(existing.First(e => new DirectoryNameComparer().Equals(e, folder)).SubDirectories);
                                 }
                             }
 
@@ -337,7 +337,7 @@ public sealed partial class DirectoryBrowserViewModel : ObservableObject {
 
                 foreach (DirectoryNodeViewModel item in items) {
                     if (current.Contains(item, new DirectoryNameComparer())) {
-                        item.ReorderSubDirectories(current.First(e => e.Equals(item)).SubDirectories);
+                        item.ReorderSubDirectories(current.First(e => new DirectoryNameComparer().Equals(e, item)).SubDirectories);
                     }
                 }
 

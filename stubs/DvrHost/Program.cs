@@ -54,7 +54,7 @@ app.UseRouting();
 // ---- port 8080: recording control and directory browser ----
 const string rec = "/8080/MarantzDM/Recording";
 app.MapGet($"{rec}/GetState", () => { lock (gate) return Results.Json(new Dictionary<int, int>(recorders)); });
-app.MapGet($"{rec}/StartRecordingAll", () => { lock (gate) foreach (var id in channels.Keys) recorders[id] = 2; return Results.Ok(); });
+app.MapGet($"{rec}/StartRecordingAll", () => { lock (gate) foreach (var id in channels.Keys) recorders[id] = refused.Contains(id) ? 0 : 2; return Results.Ok(); });
 app.MapGet($"{rec}/StopRecordingAll", () => { lock (gate) foreach (var id in channels.Keys) recorders[id] = 0; return Results.Ok(); });
 app.MapGet($"{rec}/StartClip", () => { lock (gate) clip = true; return Results.Ok(); });
 app.MapGet($"{rec}/StopClip", () => { lock (gate) clip = false; return Results.Ok(); });
@@ -149,7 +149,7 @@ app.MapPost("/15055/post_and_start_all", async (HttpRequest req) =>
     lock (gate)
     {
         recordingNames.Add(name);
-        foreach (var id in channels.Keys) recorders[id] = 2;
+        foreach (var id in channels.Keys) recorders[id] = refused.Contains(id) ? 0 : 2;
     }
     Directory.CreateDirectory(Path.Combine(root, "recordings", name));
     return Results.Json(channels);

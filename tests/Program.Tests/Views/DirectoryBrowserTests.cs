@@ -61,6 +61,38 @@ public class DirectoryBrowserTests : IClassFixture<DvrHostFixture>
     }
 
     [Fact]
+    public async Task CreatingAFolderInsideAListedFolderSelectsAndListsIt()
+    {
+        Directory.CreateDirectory(Path.Combine(host.Root, "projects", "alpha"));
+        Directory.CreateDirectory(Path.Combine(host.Root, "projects", "beta"));
+        DirectoryBrowserViewModel browser = await HomeAsync(new ViewsGraph());
+        DirectoryNodeViewModel projects = browser.Directories.Single(d => d.Directory.Name == "projects");
+        browser.SelectDirectoryCmd.Execute(projects);
+        await Eventually.True(() => projects.SubDirectories.Count == 2);
+
+        browser.CreateDirectoryAndSelectCmd.Execute("gamma");
+
+        await Eventually.True(() => browser.Selected?.Directory.Name == "gamma");
+        Assert.Equal(new[] { "alpha", "beta", "gamma" }, projects.SubDirectories.Select(d => d.Directory.Name).Order());
+    }
+
+    [Fact]
+    public async Task SelectingAListedFolderAgainShowsAFolderAddedSince()
+    {
+        Directory.CreateDirectory(Path.Combine(host.Root, "sites", "alpha"));
+        DirectoryBrowserViewModel browser = await HomeAsync(new ViewsGraph());
+        DirectoryNodeViewModel sites = browser.Directories.Single(d => d.Directory.Name == "sites");
+        browser.SelectDirectoryCmd.Execute(sites);
+        await Eventually.True(() => sites.SubDirectories.Count == 1);
+
+        Directory.CreateDirectory(Path.Combine(host.Root, "sites", "delta"));
+        browser.SelectDirectoryCmd.Execute(sites);
+
+        await Eventually.True(() => sites.SubDirectories.Count == 2);
+        Assert.Equal(new[] { "alpha", "delta" }, sites.SubDirectories.Select(d => d.Directory.Name));
+    }
+
+    [Fact]
     public async Task ReloadBuildsTheSelectedFoldersWholeTree()
     {
         Directory.CreateDirectory(Path.Combine(host.Root, "inspections", "dive-01", "cam-1"));
