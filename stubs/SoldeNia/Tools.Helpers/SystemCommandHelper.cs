@@ -10,5 +10,11 @@ namespace SoldeNiaTools.Helpers
             foreach (var process in Process.GetProcessesByName(name))
                 process.Kill();
         }
+
+        /// <summary>Opens a file or folder with the program the system gives it.</summary>
+        public static void OpenWithDefaultProgram(string path)
+        {
+            Process.Start(new ProcessStartInfo(path) { UseShellExecute = true });
+        }
     }
 }
