@@ -10,7 +10,7 @@ namespace SoldeNia.Core.Services
 {
     public class DataTimeSource : ITimeSourceService
     {
-        public const string TimeName = "Time";
+        private const string TimeName = "Time";
         private TimeSpan offset;
 
         public DataTimeSource(DataDefinitionParsingService parsingService)
