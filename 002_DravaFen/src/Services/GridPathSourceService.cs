@@ -1,22 +1,21 @@
-using System;
+using DravaFen.Features.Stills;
 using System.IO;
 
 namespace DravaFen.Services
 {
     /// <summary>
-    /// Where the grid's media go: the base folder, the folder template and the file name
-    /// template. Each change is told to the listeners.
+    /// Where grid-mode media go: the base folder, the folder template and the file name template,
+    /// kept together as the full path template of a path service.
     /// </summary>
-    public class GridPathSourceService
+    public class GridPathSourceService : SCIPathSourceService
     {
-        public event EventHandler<DirectoryInfo> BaseDirectoryChanged;
-        public event EventHandler<string> DirectoryTemplateChanged;
-        public event EventHandler<string> FilenameTemplateChanged;
+        public GridPathSourceService(PathService pathService)
+        {
+            void Update(object? sender, object e) => pathService.PathTemplate = Path.Combine(BaseDirectory?.FullName ?? string.Empty, DirectoryTemplate ?? string.Empty, MediaFilenameTemplate ?? string.Empty);
 
-        public void SetBaseDirectory(DirectoryInfo directory) => BaseDirectoryChanged?.Invoke(this, directory);
-
-        public void SetDirectoryTemplate(string template) => DirectoryTemplateChanged?.Invoke(this, template);
-
-        public void SetMediaFilenameTemplate(string template) => FilenameTemplateChanged?.Invoke(this, template);
+            BaseDirectoryChanged += Update;
+            DirectoryTemplateChanged += Update;
+            FilenameTemplateChanged += Update;
+        }
     }
 }

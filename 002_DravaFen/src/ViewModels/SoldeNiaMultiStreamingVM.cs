@@ -1,7 +1,9 @@
 using GalaSoft.MvvmLight;
+using DravaFen.Services;
 using SoldeNia.Core.Enums;
 using SoldeNia.Standard.Models;
 using SoldeNiaTools.SoldeNiaLive.Interfaces;
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Threading.Tasks;
@@ -16,13 +18,34 @@ namespace DravaFen.ViewModels
         private bool? isStreaming = false;
         private bool streamOnStart;
 
+        public SoldeNiaMultiStreamingVM()
+        {
+        }
+
+        /// <summary>
+        /// The streamers send the channel's inputs.
+        /// </summary>
+        public SoldeNiaMultiStreamingVM(IEnumerable<ISoldeNiaStream> streamers, IEnumerable<IPreviewInput> inputs, int id, FileLoggingService logger)
+        {
+            Streamers = streamers;
+            Inputs = inputs;
+            Id = id;
+            Logger = logger;
+        }
+
         public int DataEmbedFrequency { get; set; }
 
         public double FrameRate { get; set; }
 
+        public int Id { get; }
+
+        public IEnumerable<IPreviewInput> Inputs { get; } = Array.Empty<IPreviewInput>();
+
         public bool IsDataEmbedded { get; set; }
 
         public bool? IsStreaming { get => isStreaming; private set => Set(ref isStreaming, value); }
+
+        public FileLoggingService Logger { get; }
 
         /// <summary>The cloud presentation the stream goes to.</summary>
         public Presentation Presentation { get; set; }
@@ -38,6 +61,8 @@ namespace DravaFen.ViewModels
         public IEnumerable<Server> Servers { get; set; } = new List<Server>();
 
         public Size SourceResolution { get; set; }
+
+        public IEnumerable<ISoldeNiaStream> Streamers { get; } = Array.Empty<ISoldeNiaStream>();
 
         /// <summary>
         /// Whether streaming starts when the program opens.

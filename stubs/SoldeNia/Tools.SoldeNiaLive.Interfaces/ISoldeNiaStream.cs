@@ -1,4 +1,4 @@
-// Stand-in for the maker's SoldeNiaTools.SoldeNiaLive.Interfaces: a stream sent out of the program
+// Stand-in for the maker's SoldeNiaTools.SoldeNiaLive.Interfaces: a stream a channel sends out,
 // with its bit rate (kbit/s), encoder and the way it is sent.
 using SoldeNia.Core.Enums;
 

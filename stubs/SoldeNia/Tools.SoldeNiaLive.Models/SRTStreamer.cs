@@ -1,5 +1,6 @@
-// Stand-in for the maker's SoldeNiaTools.SoldeNiaLive.Models: a stream sent over SRT, with its
-// latency in milliseconds; it sends nothing.
+// Stand-in for the maker's SoldeNiaTools.SoldeNiaLive.Models: a channel's SRT stream, sent through
+// the engine's writer, with its latency in milliseconds; the engine sends nothing.
+using MPLATFORMLib;
 using SoldeNia.Core.Enums;
 using SoldeNiaTools.SoldeNiaLive.Interfaces;
 
@@ -7,6 +8,11 @@ namespace SoldeNiaTools.SoldeNiaLive.Models
 {
     public class SRTStreamer : ISoldeNiaStream
     {
+        public SRTStreamer(MWriterClass writer)
+        {
+            Writer = writer;
+        }
+
         public int BitRate { get; set; }
 
         public string Encoder { get; set; }
@@ -14,5 +20,7 @@ namespace SoldeNiaTools.SoldeNiaLive.Models
         public int Latency { get; set; }
 
         public TransmissionTypes TransmissionType => TransmissionTypes.SRT;
+
+        public MWriterClass Writer { get; }
     }
 }

@@ -1,21 +1,19 @@
-// Stand-in for the maker's SoldeNiaTools.SoldeNiaLive.Models: a WebRTC stream sent by the media
-// engine's WebRTC plugin. It keeps its properties and the source it was started on; it sends nothing.
+// Stand-in for the maker's SoldeNiaTools.SoldeNiaLive.Models: a channel's WebRTC stream, sent
+// through the engine's WebRTC plug-in. It keeps its properties and the source it was started on;
+// the engine sends nothing.
 using System;
 using System.Threading.Tasks;
 using MPLATFORMLib;
 using SoldeNia.Core.Enums;
-using SoldeNiaTools.Interfaces;
 using SoldeNiaTools.SoldeNiaLive.Interfaces;
 
 namespace SoldeNiaTools.SoldeNiaLive.Models
 {
     public class SoldeNiaWebRTCOutput : ISoldeNiaStream
     {
-        private readonly MWebRTC_PluginClass plugin;
-
-        public SoldeNiaWebRTCOutput(MWebRTC_PluginClass plugin, ILogger logger = null)
+        public SoldeNiaWebRTCOutput(MWebRTC_PluginClass plugin)
         {
-            this.plugin = plugin;
+            Plugin = plugin;
         }
 
         public event EventHandler<string> Error;
@@ -24,21 +22,23 @@ namespace SoldeNiaTools.SoldeNiaLive.Models
 
         public string Encoder { get; set; }
 
-        public bool? IsStarted => plugin.IsStarted;
+        public bool? IsStarted => Plugin.IsStarted;
+
+        public MWebRTC_PluginClass Plugin { get; }
 
         public TransmissionTypes TransmissionType => TransmissionTypes.WebRTC;
 
-        public void PropsSet(string name, string value) => plugin.PropsSet(name, value);
+        public void PropsSet(string name, string value) => Plugin.PropsSet(name, value);
 
         public Task StartAsync(IMPlugins source)
         {
-            plugin.ObjectStart(source);
+            Plugin.ObjectStart(source);
             return Task.CompletedTask;
         }
 
         public Task StopAsync()
         {
-            plugin.ObjectClose();
+            Plugin.ObjectClose();
             return Task.CompletedTask;
         }
     }

@@ -5,6 +5,7 @@ using DravaFen.Features.Clients;
 using DravaFen.Features.Rayfin;
 using DravaFen.Services;
 using DravaFen.ViewModels;
+using MPLATFORMLib;
 using SoldeNia.Core.Enums;
 using SoldeNia.Core.Models;
 using SoldeNiaTools.SoldeNiaLive.Models;
@@ -24,7 +25,7 @@ public class ChannelTests
         // The camera input's own constructor reads a WPF resource: its settings copy stands for it.
         var camera = new RayfinService(new RayfinRTSPInputVM(1), null, new RayfinIPService(), null, null, null, null, null);
         var service = new ChannelService(new[] { new LiveSourceVM() }, new[] { ethernet }, Array.Empty<CaptureSourceVM>(),
-            new[] { new PresentationInputVM() }, new InlineDispatcher(), new[] { new SoldeNiaMultiStreamingVM { SelectedStreamer = new SRTStreamer() } },
+            new[] { new PresentationInputVM() }, new InlineDispatcher(), new[] { new SoldeNiaMultiStreamingVM { SelectedStreamer = new SRTStreamer(new MWriterClass()) } },
             new[] { new NetworkStatsService() }, new PresentationSourcesService(), new OnvifCameraService(), new ProgressService(), null, 1, names, new[] { camera });
         var address = new RTSPAddressState { RTSPAddress = "rtsp://127.0.0.5:554/live", Protocol = CommunicationProtocols.TCP, Advanced = "-analyzeduration 100" };
 

@@ -49,14 +49,18 @@ public class EdgeTests
         string server = new Uri(app.Urls.First()).Authority;
 
         var plugin = new MWebRTC_PluginClass();
+        var preview = new SoldeNiaPreview(2);
+        var picture = new MLiveClass();
+        preview.Start(picture);
         var data = new EdgeDataOutputService();
         var model = new EdgeServerModel { Address = IPAddress.Parse("192.0.2.10"), Port = 44301 };
-        var output = new EdgeWebRTCOutputVM(new SoldeNiaPreview(), new SoldeNiaWebRTCOutput(plugin), model, new VideoScalingService(), data, null, new InlineDispatcher(), 2);
+        var output = new EdgeWebRTCOutputVM(preview, new SoldeNiaWebRTCOutput(plugin), model, new VideoScalingService(), data, null, new InlineDispatcher(), 2);
         var publisher = new EdgeSourcesService(new(), new[] { (output, (Func<string>)(() => "Bow camera")) }, new InlineDispatcher());
         var viewer = new EdgeSourcesService(new ObservableCollection<EdgeSource>(), Array.Empty<(EdgeWebRTCOutputVM, Func<string>)>(), new InlineDispatcher());
 
         await output.StartAsync();
         Assert.True(output.IsStreaming);
+        Assert.Same(picture, plugin.StartedWith);
         Assert.True(data.IsStarted);
         Assert.Equal($"https://192.0.2.10:44301/{output.Room}/{output.Key}", output.Address);
         Assert.Equal(("ws://192.0.2.10:8188", output.Address), (plugin.Props["multicast_server"], plugin.Props["subc:address"]));
