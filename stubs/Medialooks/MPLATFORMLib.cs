@@ -9,6 +9,11 @@ namespace MPLATFORMLib
     {
     }
 
+    /// <summary>An object other engine objects can take their picture and sound from.</summary>
+    public interface IMPlugins
+    {
+    }
+
     public interface IMAudio
     {
         void AudioTracksGetCount(out int pnCount);
@@ -41,7 +46,7 @@ namespace MPLATFORMLib
         }
     }
 
-    public class MObjectBase : IMObject, IMAudio
+    public class MObjectBase : IMObject, IMPlugins, IMAudio
     {
         public MAudioTrack AudioTrack { get; } = new();
 

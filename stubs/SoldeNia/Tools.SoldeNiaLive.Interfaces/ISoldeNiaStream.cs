@@ -1,7 +1,15 @@
-// Stand-in for the maker's SoldeNiaTools.SoldeNiaLive.Interfaces: a stream a channel sends out.
+// Stand-in for the maker's SoldeNiaTools.SoldeNiaLive.Interfaces: a stream a channel sends out,
+// with its bit rate (kbit/s), encoder and the way it is sent.
+using SoldeNia.Core.Enums;
+
 namespace SoldeNiaTools.SoldeNiaLive.Interfaces
 {
     public interface ISoldeNiaStream
     {
+        int BitRate { get; set; }
+
+        string Encoder { get; set; }
+
+        TransmissionTypes TransmissionType { get; }
     }
 }

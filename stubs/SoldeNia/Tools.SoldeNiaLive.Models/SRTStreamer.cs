@@ -1,6 +1,7 @@
 // Stand-in for the maker's SoldeNiaTools.SoldeNiaLive.Models: a channel's SRT stream, sent through
-// the engine's writer; the engine sends nothing.
+// the engine's writer, with its latency in milliseconds; the engine sends nothing.
 using MPLATFORMLib;
+using SoldeNia.Core.Enums;
 using SoldeNiaTools.SoldeNiaLive.Interfaces;
 
 namespace SoldeNiaTools.SoldeNiaLive.Models
@@ -11,6 +12,14 @@ namespace SoldeNiaTools.SoldeNiaLive.Models
         {
             Writer = writer;
         }
+
+        public int BitRate { get; set; }
+
+        public string Encoder { get; set; }
+
+        public int Latency { get; set; }
+
+        public TransmissionTypes TransmissionType => TransmissionTypes.SRT;
 
         public MWriterClass Writer { get; }
     }

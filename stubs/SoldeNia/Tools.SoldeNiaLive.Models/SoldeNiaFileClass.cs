@@ -23,7 +23,7 @@ namespace SoldeNiaTools.SoldeNiaLive.Models
 
         public new bool? IsStarted => base.IsStarted;
 
-        public string GetAddress() => Address;
+        public string GetAddress() => Address ?? string.Empty;
 
         public Task StartAsync(string address) => StartAsync(address, string.Empty);
 

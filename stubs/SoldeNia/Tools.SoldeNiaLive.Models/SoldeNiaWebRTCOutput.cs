@@ -1,6 +1,10 @@
 // Stand-in for the maker's SoldeNiaTools.SoldeNiaLive.Models: a channel's WebRTC stream, sent
-// through the engine's WebRTC plug-in; the engine sends nothing.
+// through the engine's WebRTC plug-in. It keeps its properties and the source it was started on;
+// the engine sends nothing.
+using System;
+using System.Threading.Tasks;
 using MPLATFORMLib;
+using SoldeNia.Core.Enums;
 using SoldeNiaTools.SoldeNiaLive.Interfaces;
 
 namespace SoldeNiaTools.SoldeNiaLive.Models
@@ -12,6 +16,30 @@ namespace SoldeNiaTools.SoldeNiaLive.Models
             Plugin = plugin;
         }
 
+        public event EventHandler<string> Error;
+
+        public int BitRate { get; set; }
+
+        public string Encoder { get; set; }
+
+        public bool? IsStarted => Plugin.IsStarted;
+
         public MWebRTC_PluginClass Plugin { get; }
+
+        public TransmissionTypes TransmissionType => TransmissionTypes.WebRTC;
+
+        public void PropsSet(string name, string value) => Plugin.PropsSet(name, value);
+
+        public Task StartAsync(IMPlugins source)
+        {
+            Plugin.ObjectStart(source);
+            return Task.CompletedTask;
+        }
+
+        public Task StopAsync()
+        {
+            Plugin.ObjectClose();
+            return Task.CompletedTask;
+        }
     }
 }
