@@ -1,4 +1,6 @@
+using System.Collections.ObjectModel;
 using GalaSoft.MvvmLight;
+using SoldeNiaTools.SoldeNiaLive.ViewModels;
 
 namespace DravaFen.ViewModels
 {
@@ -17,5 +19,10 @@ namespace DravaFen.ViewModels
             get => ignoreAccessCode;
             set => Set(nameof(IgnoreAccessCode), ref ignoreAccessCode, value);
         }
+
+        /// <summary>
+        /// The cloud presentations the signed-in group offers as inputs.
+        /// </summary>
+        public ObservableCollection<PresentationSources> PresentationSources { get; } = new();
     }
 }

@@ -11,5 +11,15 @@ namespace SoldeNiaTools.SubCUI.Controls
         {
             return MessageBox.Show(text, title, buttons);
         }
+
+        public MessageBoxResult ShowDialog(string text, string title = "")
+        {
+            return MessageBox.Show(text, title);
+        }
+
+        public void Show(string text, string title = "")
+        {
+            MessageBox.Show(text, title);
+        }
     }
 }

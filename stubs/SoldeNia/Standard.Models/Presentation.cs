@@ -1,0 +1,10 @@
+// Stand-in for the maker's SoldeNia.Standard.Models: a cloud presentation that channels stream to.
+namespace SoldeNia.Standard.Models
+{
+    public class Presentation
+    {
+        public int Id { get; set; }
+
+        public bool IsOneTime { get; set; }
+    }
+}
