@@ -2,14 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using DravaFen.Features;
 using DravaFen.Features.Hub;
 using DravaFen.Features.Identity;
+using DravaFen.Features.MSAL;
+using DravaFen.Services;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
+using SoldeNia.Core.Desktop.IOC;
+using SoldeNia.Core.Services;
 using SoldeNiaTools.Helpers;
 using Xunit;
 
@@ -25,18 +30,26 @@ public class HubTests
         public void RegisterIdentity(Dictionary<string, string> identity) => registered.TrySetResult(identity);
     }
 
-    [Fact]
-    public async Task TheClientConnectsAnswersGetIdentityAndSeesTheHubStop()
+    /// <summary>Hosts an IdentityHub at /ClientHub on the address given; the task gives the first identity registered.</summary>
+    private static async Task<(WebApplication App, Task<Dictionary<string, string>> Registered)> StartHubAsync(string url)
     {
         var registered = new TaskCompletionSource<Dictionary<string, string>>(TaskCreationOptions.RunContinuationsAsynchronously);
         var builder = WebApplication.CreateSlimBuilder();
-        builder.WebHost.UseUrls("http://127.0.0.1:0");
+        builder.WebHost.UseUrls(url);
         builder.Logging.ClearProviders();
         builder.Services.AddSignalR();
         builder.Services.AddSingleton(registered);
-        await using var app = builder.Build();
+        WebApplication app = builder.Build();
         app.MapHub<IdentityHub>("/ClientHub");
         await app.StartAsync();
+        return (app, registered.Task);
+    }
+
+    [Fact]
+    public async Task TheClientConnectsAnswersGetIdentityAndSeesTheHubStop()
+    {
+        var (app, registered) = await StartHubAsync("http://127.0.0.1:0");
+        await using WebApplication running = app;
 
         HubConnection connection = new HubConnectionBuilder().WithUrl(app.Urls.First() + "/ClientHub").Build();
         _ = new IdentityController(connection, ("1.2.3.4", "group-7"));
@@ -44,7 +57,7 @@ public class HubTests
         await service.StartAsync();
 
         Assert.True(service.IsConnected);
-        Dictionary<string, string> identity = await registered.Task.WaitAsync(TimeSpan.FromSeconds(10));
+        Dictionary<string, string> identity = await registered.WaitAsync(TimeSpan.FromSeconds(10));
         Assert.Equal(connection.ConnectionId, identity["ConnectionId"]);
         Assert.Equal(Environment.MachineName, identity["EnvironmentMachineName"]);
         Assert.Equal(StreamCheck.GetMACAddress, identity["MACAddress"]);
@@ -58,6 +71,36 @@ public class HubTests
         await app.StopAsync();
         Assert.False(await lost.Task.WaitAsync(TimeSpan.FromSeconds(30)));
         Assert.False(service.IsConnected);
+        await connection.DisposeAsync();
+    }
+
+    [Fact]
+    public async Task TheLoggedInClientRejoinsARestartedHubAndTellsItsNewConnection()
+    {
+        var ioc = new SimpleIoc();
+        var (app, registered) = await StartHubAsync("http://127.0.0.1:0");
+        string url = app.Urls.First();
+        // Built as ConfigureClientHub builds it, at the address of the test's hub.
+        HubConnection connection = new HubConnectionBuilder().WithUrl(url + "/ClientHub").WithAutomaticReconnect(new ForeverRetryPolicy()).Build();
+        ioc.Register(() => connection);
+        ioc.Register(() => new ValidationService(new Uri(url)));
+        ioc.Register(() => new SignInService(new MSALClientHelper(new AzureADConfig()), new MSGraphHelper(new MSGraphApiConfig(), null)));
+        var service = ioc.CreateInstance<ClientHubConnectionService>();
+        var login = ioc.CreateInstance<StreamLogInService>(ioc, 1);
+        login.LoggedIn += (_, groupId) => ioc.CreateInstance<IdentityController>(("1.2.3", groupId));
+        await login.LogIn();
+        await service.StartAsync();
+        Dictionary<string, string> first = await registered.WaitAsync(TimeSpan.FromSeconds(10));
+        Assert.Equal(connection.ConnectionId, first["ConnectionId"]);
+
+        await app.StopAsync();
+        await app.DisposeAsync();
+        (app, registered) = await StartHubAsync(url);
+        await using WebApplication running = app;
+        Dictionary<string, string> second = await registered.WaitAsync(TimeSpan.FromSeconds(30));
+        Assert.Equal(HubConnectionState.Connected, connection.State);
+        Assert.NotEqual(first["ConnectionId"], second["ConnectionId"]);
+        Assert.Equal(connection.ConnectionId, second["ConnectionId"]);
         await connection.DisposeAsync();
     }
 }
