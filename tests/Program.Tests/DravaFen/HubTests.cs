@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using DravaFen.Features;
+using DravaFen.Features.Edge;
 using DravaFen.Features.Hub;
 using DravaFen.Features.Identity;
 using DravaFen.Features.MSAL;
