@@ -3,6 +3,10 @@ using GalaSoft.MvvmLight;
 using SoldeNia.Core.Features.Client;
 using SoldeNia.Standard.Models;
 using DravaFen.API.Interfaces;
+using DravaFen.Services;
+using SoldeNiaTools.SoldeNiaLive.Interfaces;
+using System;
+using System.Collections.Generic;
 
 namespace DravaFen.ViewModels
 {
@@ -13,6 +17,29 @@ namespace DravaFen.ViewModels
     {
         private Presentation presentation;
         private bool streamOnStart;
+
+        public SoldeNiaMultiStreamingVM()
+        {
+        }
+
+        /// <summary>
+        /// The streamers send the channel's inputs.
+        /// </summary>
+        public SoldeNiaMultiStreamingVM(IEnumerable<ISoldeNiaStream> streamers, IEnumerable<IPreviewInput> inputs, int id, FileLoggingService logger)
+        {
+            Streamers = streamers;
+            Inputs = inputs;
+            Id = id;
+            Logger = logger;
+        }
+
+        public int Id { get; }
+
+        public IEnumerable<IPreviewInput> Inputs { get; } = Array.Empty<IPreviewInput>();
+
+        public FileLoggingService Logger { get; }
+
+        public IEnumerable<ISoldeNiaStream> Streamers { get; } = Array.Empty<ISoldeNiaStream>();
 
         /// <summary>
         /// The presentation the channel streams to; PresentationId keeps its id for the next start.

@@ -11,5 +11,7 @@ namespace SoldeNia.Core.Desktop.Messaging.Interfaces
         MessageBoxResult ShowDialog(string text, string title = "");
 
         void Show(string text, string title = "");
+
+        MessageBoxResult Show(string text, string title, MessageBoxButton buttons);
     }
 }

@@ -21,5 +21,10 @@ namespace SoldeNiaTools.SubCUI.Controls
         {
             MessageBox.Show(text, title);
         }
+
+        public MessageBoxResult Show(string text, string title, MessageBoxButton buttons)
+        {
+            return MessageBox.Show(text, title, buttons);
+        }
     }
 }
