@@ -1,4 +1,5 @@
 // Stand-in for the maker's SoldeNia.Core.Interfaces: reads the incoming data by its definitions.
+using System;
 using System.Collections.Generic;
 
 namespace SoldeNia.Core.Interfaces
@@ -7,5 +8,8 @@ namespace SoldeNia.Core.Interfaces
     {
         /// <summary>The latest value of each defined datum, by its name.</summary>
         IReadOnlyDictionary<string, string> Values { get; }
+
+        /// <summary>The values found in one message; the sender is the communicator that received it.</summary>
+        event EventHandler<Dictionary<string, string>> DataParsed;
     }
 }
