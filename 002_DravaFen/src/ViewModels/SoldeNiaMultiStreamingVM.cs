@@ -1,4 +1,6 @@
 using GalaSoft.MvvmLight;
+using SoldeNia.Core.Features.Client;
+using DravaFen.API.Interfaces;
 using DravaFen.Services;
 using SoldeNia.Core.Enums;
 using SoldeNia.Standard.Models;
@@ -6,6 +8,7 @@ using SoldeNiaTools.SoldeNiaLive.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace DravaFen.ViewModels
@@ -13,9 +16,10 @@ namespace DravaFen.ViewModels
     /// <summary>
     /// A channel's streams to the cloud.
     /// </summary>
-    public class SoldeNiaMultiStreamingVM : ObservableObject
+    public class SoldeNiaMultiStreamingVM : ObservableObject, IStreamConfiguration
     {
         private bool? isStreaming = false;
+        private Presentation presentation;
         private bool streamOnStart;
 
         public SoldeNiaMultiStreamingVM()
@@ -23,11 +27,12 @@ namespace DravaFen.ViewModels
         }
 
         /// <summary>
-        /// The streamers send the channel's inputs.
+        /// The streamers send the channel's inputs; the first is the one in use until another is chosen.
         /// </summary>
         public SoldeNiaMultiStreamingVM(IEnumerable<ISoldeNiaStream> streamers, IEnumerable<IPreviewInput> inputs, int id, FileLoggingService logger)
         {
             Streamers = streamers;
+            SelectedStreamer = streamers.FirstOrDefault();
             Inputs = inputs;
             Id = id;
             Logger = logger;
@@ -47,9 +52,6 @@ namespace DravaFen.ViewModels
 
         public FileLoggingService Logger { get; }
 
-        /// <summary>The cloud presentation the stream goes to.</summary>
-        public Presentation Presentation { get; set; }
-
         public Size Resolution { get; set; }
 
         /// <summary>The streamer in use, for example WebRTC or SRT.</summary>
@@ -63,6 +65,26 @@ namespace DravaFen.ViewModels
         public Size SourceResolution { get; set; }
 
         public IEnumerable<ISoldeNiaStream> Streamers { get; } = Array.Empty<ISoldeNiaStream>();
+
+        /// <summary>
+        /// The presentation the channel streams to; PresentationId keeps its id for the next start.
+        /// </summary>
+        public Presentation Presentation
+        {
+            get => presentation;
+            set
+            {
+                if (Set(nameof(Presentation), ref presentation, value) && value != null)
+                    PresentationId = value.Id;
+            }
+        }
+
+        public int PresentationId { get; set; }
+
+        /// <summary>
+        /// The cloud client the channel's stream is handed to.
+        /// </summary>
+        public StreamClientInfo StreamClientInfo { get; set; }
 
         /// <summary>
         /// Whether streaming starts when the program opens.
@@ -79,6 +101,11 @@ namespace DravaFen.ViewModels
         public string GetStreamKey() => Presentation is null ? string.Empty : Presentation.Id.ToString();
 
         public void SetTransmissionType(TransmissionTypes transmissionType) => TransmissionType = transmissionType;
+
+        /// <summary>
+        /// The presentations come from the cloud, which cannot be reached from here: none is added.
+        /// </summary>
+        public Task RefreshPresentationsAsync() => Task.CompletedTask;
 
         /// <summary>Streams to the presentation, which only the cloud can take.</summary>
         public Task StartAsync()

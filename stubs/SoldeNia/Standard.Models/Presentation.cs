@@ -7,5 +7,7 @@ namespace SoldeNia.Standard.Models
         public int Id { get; set; }
 
         public bool IsArchived { get; set; }
+
+        public bool IsOneTime { get; set; }
     }
 }

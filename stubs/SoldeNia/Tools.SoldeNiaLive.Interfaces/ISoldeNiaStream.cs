@@ -1,6 +1,7 @@
 // Stand-in for the maker's SoldeNiaTools.SoldeNiaLive.Interfaces: a stream a channel sends out,
 // with its bit rate (kbit/s), encoder and the way it is sent.
 using SoldeNia.Core.Enums;
+using System;
 
 namespace SoldeNiaTools.SoldeNiaLive.Interfaces
 {
@@ -11,5 +12,7 @@ namespace SoldeNiaTools.SoldeNiaLive.Interfaces
         string Encoder { get; set; }
 
         TransmissionTypes TransmissionType { get; }
+
+        event EventHandler<string> Warning;
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the maker's SoldeNiaTools.SoldeNiaLive.Models: a channel's SRT stream, sent through
 // the engine's writer, with its latency in milliseconds; the engine sends nothing.
+using System;
 using MPLATFORMLib;
 using SoldeNia.Core.Enums;
 using SoldeNiaTools.SoldeNiaLive.Interfaces;
@@ -22,5 +23,9 @@ namespace SoldeNiaTools.SoldeNiaLive.Models
         public TransmissionTypes TransmissionType => TransmissionTypes.SRT;
 
         public MWriterClass Writer { get; }
+
+#pragma warning disable CS0067 // Never raised: the engine sends nothing.
+        public event EventHandler<string> Warning;
+#pragma warning restore CS0067
     }
 }

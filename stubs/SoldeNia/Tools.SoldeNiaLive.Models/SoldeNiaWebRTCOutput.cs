@@ -41,5 +41,9 @@ namespace SoldeNiaTools.SoldeNiaLive.Models
             Plugin.ObjectClose();
             return Task.CompletedTask;
         }
+
+#pragma warning disable CS0067 // Never raised: the engine sends nothing.
+        public event EventHandler<string> Warning;
+#pragma warning restore CS0067
     }
 }

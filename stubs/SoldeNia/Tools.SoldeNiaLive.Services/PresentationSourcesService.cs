@@ -9,6 +9,12 @@ namespace SoldeNiaTools.SoldeNiaLive.Services
 {
     public class PresentationSourcesService
     {
-        public Task<IEnumerable<PresentationSources>> GetPresentationSourcesAsync() => Task.FromResult(Enumerable.Empty<PresentationSources>());
+        public string GroupId { get; set; }
+
+        /// <summary>
+        /// The presentations of groupId, or of GroupId when none is given.
+        /// </summary>
+        public Task<IEnumerable<PresentationSources>> GetPresentationSourcesAsync(string groupId = null)
+            => Task.FromResult(Enumerable.Empty<PresentationSources>());
     }
 }

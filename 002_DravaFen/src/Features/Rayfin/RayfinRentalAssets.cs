@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using SoldeNia.Core.Services;
 
 namespace DravaFen.Features.Rayfin
 {
@@ -8,6 +9,13 @@ namespace DravaFen.Features.Rayfin
     public class RayfinRentalAssets
     {
         private readonly HashSet<string> licensedRayfins = new();
+
+        /// <summary>
+        /// The licences come from the cloud's stream functions; none is granted here.
+        /// </summary>
+        public RayfinRentalAssets(StreamFunctionsService streamFunctionsService)
+        {
+        }
 
         public bool IsRayfinLicensed(string cameraName) => cameraName != null && licensedRayfins.Contains(cameraName);
     }
