@@ -4,11 +4,13 @@
 using System;
 using GalaSoft.MvvmLight;
 using MPLATFORMLib;
+using SoldeNiaTools.DVR.Services;
 using SoldeNiaTools.Interfaces;
+using SoldeNiaTools.SoldeNiaLive.Services;
 
 namespace SoldeNiaTools.DVR.Features.Encoding
 {
-    public class SoldeNiaWriter : ObservableObject, IRecordingTimer
+    public class SoldeNiaWriter : ObservableObject, IRecordingTimer, IEncoder
     {
         private readonly string format;
         private readonly MWriterClass writer;
@@ -24,6 +26,14 @@ namespace SoldeNiaTools.DVR.Features.Encoding
             this.format = format;
             this.writer = writer;
             timer.Tick += (_, _) => RecordingDurationChanged?.Invoke(this, timer.Duration);
+        }
+
+        /// <summary>
+        /// The protocol, application name, scaling and statistics are the engine's to use; the
+        /// engine here writes nothing, so the writer keeps none of them.
+        /// </summary>
+        public SoldeNiaWriter(string format, string protocol, string appName, VideoScalingService scalingService, MWriterClass writer, RecordingStatsService stats) : this(format, writer)
+        {
         }
 
         public event EventHandler<TimeSpan> RecordingDurationChanged;

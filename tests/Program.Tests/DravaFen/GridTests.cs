@@ -100,7 +100,7 @@ public class GridTests
         PathService sample = new(new PathParsingService(0, () => "${channelname}", time, "Videos"));
         CompositeFramegrabber framegrabber = new(channels, time, new PictureSavingService(sample, new ExifService(null, () => false), time), Array.Empty<RDIVM>(), new List<PathService>());
         GridPathSourceService paths = new(sample);
-        GridRecordingVM vm = new(new SyncRecordingService(new CompositeRecorder(recorders), sample, paths, time, framegrabber), null, new InlineDispatcher(), 0);
+        GridRecordingVM vm = new(new SyncRecordingService(new CompositeRecorder(recorders), sample, paths, time, null, framegrabber, null), null, new InlineDispatcher(), 0);
         paths.SetBaseDirectory(new DirectoryInfo(root));
         paths.SetDirectoryTemplate("DATA_${yyyy}${MM}${dd}${HH}${mm}${ss}");
         paths.SetMediaFilenameTemplate("${HH}${mm}${ss}${fff}@${channelname}");

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using DravaFen.Features.Stills;
 using System.Threading.Tasks;
 using DravaFen.Features.Recording;
 using MPLATFORMLib;
@@ -15,7 +16,8 @@ namespace Program.Tests.DravaFen;
 
 /// <summary>
 /// RecordingSelectionService's local path: its start sets the recorder's folder and starts it,
-/// its stop stops it (the service itself raises WPF's CanExecuteChanged, which does not load here).
+/// its stop stops it (the service itself raises WPF's CanExecuteChanged, which does not load here);
+/// the recorder's view model, and the stills kept with the recording.
 /// </summary>
 public class RecordingTests
 {
@@ -52,5 +54,48 @@ public class RecordingTests
         await recorder.StopAsync();
         Assert.Equal(RecordingStates.Stopped, recorder.RecordingState);
         Assert.Equal(TimeSpan.Zero, timer.RecordingDuration);
+    }
+
+    [Fact]
+    public async Task TheRecorderViewModelStartsAndStopsItsRecorderOnTheFileItsPathParsingNames()
+    {
+        SoldeNiaFileClass input = new();
+        await input.StartAsync("rtsp://127.0.0.1/bow");
+        PathParsingService parsing = new(2, () => "Bow", new PCTimeSource(), "Videos");
+        SoldeNiaRecorder recorder = new(new IPreviewInput[] { input }, Array.Empty<string>(), new SoldeNiaWriter("mp4", new MWriterClass()), parsing, parsing) { Directory = Directory.CreateTempSubdirectory() };
+        recorder.SetFilename("${channelname}_${channel}_${type}");
+        SoldeNiaRecorderVM vm = new(2, recorder, new InlineDispatcher(), null, null);
+        string file = null;
+        recorder.FileStarted += (_, e) => file = e;
+
+        vm.StartCmd.Execute(null);
+        await Eventually.True(() => vm.IsRecording);
+        Assert.Equal(Path.Combine(recorder.Directory.FullName, "Bow_2_Videos.mp4"), file);
+
+        vm.StopCmd.Execute(null);
+        await Eventually.True(() => !vm.IsRecording);
+        Assert.Equal(RecordingStates.Stopped, recorder.RecordingState);
+    }
+
+    [Fact]
+    public async Task TheStillsGoToTheRecordingsFolderWhileItRecordsAndBackToTheirPathAfter()
+    {
+        ITimeSourceService time = new PCTimeSource();
+        string root = Directory.CreateTempSubdirectory().FullName;
+        SoldeNiaFileClass input = new();
+        await input.StartAsync("rtsp://127.0.0.1/bow");
+        PathParsingService videos = new(1, () => "Bow", time, "Videos");
+        SoldeNiaRecorder recorder = new(new IPreviewInput[] { input }, Array.Empty<string>(), new SoldeNiaWriter("mp4", new MWriterClass()), videos, videos);
+        PathParsingService stills = new(1, () => "Bow", time, "Stills");
+        PathService stillsPath = new(stills);
+        PicturePathVM stillsPathVM = new(1, stillsPath) { BaseDirectory = new DirectoryInfo(Path.Combine(root, "stills")), FilenameTemplate = "${channelname}_${type}" };
+        _ = new RecordingDirectorySyncService(recorder, stillsPathVM, stillsPath, stills);
+
+        await recorder.StartAsync(Path.Combine(root, "dive-${channel}", "${channelname}"));
+        Assert.Equal(Path.Combine(root, "dive-1", "Bow_Stills.jpg"), stillsPath.GetParsedPath("jpg"));
+
+        await recorder.StopAsync();
+        Assert.Equal(stillsPathVM.GetFullPathTemplate(), stillsPath.PathTemplate);
+        Assert.StartsWith(Path.Combine(root, "stills", "Bow"), stillsPath.GetParsedPath("jpg"));
     }
 }

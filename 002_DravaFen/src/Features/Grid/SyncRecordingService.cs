@@ -1,4 +1,6 @@
 using DravaFen.API.Interfaces;
+using DravaFen.Features.Data;
+using DravaFen.Features.Recording;
 using DravaFen.Features.Stills;
 using DravaFen.Services;
 using SoldeNia.Core.Interfaces;
@@ -25,7 +27,11 @@ namespace DravaFen.Features.Grid
         private string? sessionDirectory;
         private int splitTimeMinutes = 15;
 
-        public SyncRecordingService(IRecorder recorder, PathService pathService, GridPathSourceService pathSourceService, ITimeSourceService timeSource, CompositeFramegrabber? compositeFramegrabber)
+        /// <summary>
+        /// The channels' own recordings keep their data log and stills with each file (the
+        /// directory syncs), so this service needs neither of them.
+        /// </summary>
+        public SyncRecordingService(IRecorder recorder, PathService pathService, GridPathSourceService pathSourceService, ITimeSourceService timeSource, DataLoggingService? dataLoggingService, CompositeFramegrabber? compositeFramegrabber, RecordingDirectorySyncService[]? syncServices)
         {
             this.recorder = recorder;
             this.pathService = pathService;
