@@ -118,6 +118,10 @@ namespace MPLATFORMLib
     {
     }
 
+    public class MRendererClass : MObjectBase
+    {
+    }
+
     public class MWriterClass : MObjectBase
     {
         public string WriterName { get; private set; }

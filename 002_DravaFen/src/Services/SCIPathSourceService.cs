@@ -1,3 +1,6 @@
+using DravaFen.Features.Data;
+using DravaFen.Features.Recording;
+using DravaFen.Features.Stills;
 using System;
 using System.IO;
 
@@ -9,6 +12,35 @@ namespace DravaFen.Services
     /// </summary>
     public class SCIPathSourceService
     {
+        public SCIPathSourceService()
+        {
+        }
+
+        /// <summary>
+        /// The channel's recorder records to the base folder, under both templates; its stills
+        /// take the same folder and templates, and the data log the same base folder.
+        /// </summary>
+        public SCIPathSourceService(SoldeNiaRecorder recorder, PicturePathVM picturePathVM, DataLoggingVM dataLoggingVM)
+        {
+            BaseDirectoryChanged += (_, e) =>
+            {
+                recorder.Directory = e;
+                picturePathVM.BaseDirectory = e;
+                if (dataLoggingVM != null)
+                    dataLoggingVM.BaseDirectory = e;
+            };
+            DirectoryTemplateChanged += (_, e) =>
+            {
+                recorder.SetFilename(Path.Combine(e ?? string.Empty, MediaFilenameTemplate ?? string.Empty));
+                picturePathVM.DirectoryTemplate = e;
+            };
+            FilenameTemplateChanged += (_, e) =>
+            {
+                recorder.SetFilename(Path.Combine(DirectoryTemplate ?? string.Empty, e ?? string.Empty));
+                picturePathVM.FilenameTemplate = e;
+            };
+        }
+
         public event EventHandler<DirectoryInfo> BaseDirectoryChanged;
         public event EventHandler<string> DirectoryTemplateChanged;
         public event EventHandler<string> FilenameTemplateChanged;

@@ -1,4 +1,7 @@
 using GalaSoft.MvvmLight;
+using Newtonsoft.Json;
+using SoldeNia.Standard.Interfaces;
+using SoldeNiaTools.Attributes;
 using SoldeNia.Core.Features.Client;
 using DravaFen.API.Interfaces;
 using DravaFen.Services;
@@ -14,9 +17,10 @@ using System.Threading.Tasks;
 namespace DravaFen.ViewModels
 {
     /// <summary>
-    /// A channel's streams to the cloud.
+    /// A channel's streams to the cloud; the stream's settings are saved with the settings.
     /// </summary>
-    public class SoldeNiaMultiStreamingVM : ObservableObject, IStreamConfiguration
+    [JsonObject(MemberSerialization.OptIn)]
+    public class SoldeNiaMultiStreamingVM : ObservableObject, IStreamConfiguration, ISetting
     {
         private bool? isStreaming = false;
         private Presentation presentation;
@@ -38,20 +42,35 @@ namespace DravaFen.ViewModels
             Logger = logger;
         }
 
+        public event EventHandler<bool?> IsStreamingChanged;
+
+        [JsonProperty]
         public int DataEmbedFrequency { get; set; }
 
+        [JsonProperty]
         public double FrameRate { get; set; }
 
+        [PrimaryKey]
         public int Id { get; }
 
         public IEnumerable<IPreviewInput> Inputs { get; } = Array.Empty<IPreviewInput>();
 
+        [JsonProperty]
         public bool IsDataEmbedded { get; set; }
 
-        public bool? IsStreaming { get => isStreaming; private set => Set(ref isStreaming, value); }
+        public bool? IsStreaming
+        {
+            get => isStreaming;
+            private set
+            {
+                if (Set(ref isStreaming, value))
+                    IsStreamingChanged?.Invoke(this, value);
+            }
+        }
 
         public FileLoggingService Logger { get; }
 
+        [JsonProperty]
         public Size Resolution { get; set; }
 
         /// <summary>The streamer in use, for example WebRTC or SRT.</summary>
@@ -79,6 +98,7 @@ namespace DravaFen.ViewModels
             }
         }
 
+        [JsonProperty]
         public int PresentationId { get; set; }
 
         /// <summary>
@@ -89,6 +109,7 @@ namespace DravaFen.ViewModels
         /// <summary>
         /// Whether streaming starts when the program opens.
         /// </summary>
+        [JsonProperty]
         public bool StreamOnStart
         {
             get => streamOnStart;
@@ -98,6 +119,18 @@ namespace DravaFen.ViewModels
         public TransmissionTypes TransmissionType { get; private set; }
 
         /// <summary>The stream's key on the cloud: the presentation's, empty without one.</summary>
+        public Task ApplySettingsAsync(object clone)
+        {
+            var settings = (SoldeNiaMultiStreamingVM)clone;
+            DataEmbedFrequency = settings.DataEmbedFrequency;
+            FrameRate = settings.FrameRate;
+            IsDataEmbedded = settings.IsDataEmbedded;
+            PresentationId = settings.PresentationId;
+            Resolution = settings.Resolution;
+            StreamOnStart = settings.StreamOnStart;
+            return Task.CompletedTask;
+        }
+
         public string GetStreamKey() => Presentation is null ? string.Empty : Presentation.Id.ToString();
 
         public void SetTransmissionType(TransmissionTypes transmissionType) => TransmissionType = transmissionType;

@@ -1,5 +1,7 @@
 // Stand-in for the maker's SoldeNiaTools.ViewModels: the data sources (or outputs) of a relay,
-// saved with the settings and joined to the relay again when the saved copy is applied.
+// saved with the settings and joined to the relay again when the saved copy is applied; an input
+// added by the program joins the relay without being saved.
+using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight;
@@ -21,6 +23,8 @@ namespace SoldeNiaTools.ViewModels
             Id = id;
         }
 
+        public event EventHandler SettingsApplied;
+
         [PrimaryKey]
         public int Id { get; set; }
 
@@ -39,6 +43,9 @@ namespace SoldeNiaTools.ViewModels
                 Communicators.Add(communicator);
                 await relay.AddAsync(communicator);
             }
+            SettingsApplied?.Invoke(this, EventArgs.Empty);
         }
+
+        public Task Add(ICommunicator communicator) => relay.AddAsync(communicator);
     }
 }

@@ -16,12 +16,12 @@ namespace DravaFen.Features.Grid {
     public class CompositeFramegrabber {
         // Constructor working fields
         private readonly IEnumerable<(FrameGrabService service, IPathParsingService pathParsingService)> frameGrabServices;
-        private readonly List<PathService> picturePathServices;
+        private readonly IList<PathService> picturePathServices;
         private readonly PictureSavingService pictureSavingService;
         private readonly IEnumerable<RDIVM> rdiVMs;
         private readonly ITimeSourceService timeSource;
 
-        public CompositeFramegrabber(IEnumerable<(FrameGrabService service, IPathParsingService pathParsingService)> frameGrabServices, ITimeSourceService timeSource, PictureSavingService pictureSavingService, IEnumerable<RDIVM> rdiVMs, List<PathService> picturePathServices) {
+        public CompositeFramegrabber(IEnumerable<(FrameGrabService service, IPathParsingService pathParsingService)> frameGrabServices, ITimeSourceService timeSource, PictureSavingService pictureSavingService, IEnumerable<RDIVM> rdiVMs, IList<PathService> picturePathServices) {
             this.frameGrabServices = frameGrabServices;
             this.timeSource = timeSource;
             this.pictureSavingService = pictureSavingService;

@@ -2,7 +2,9 @@ using GalaSoft.MvvmLight;
 using SoldeNiaTools;
 using SoldeNiaTools.Enums;
 using SoldeNiaTools.Interfaces;
+using SoldeNiaTools.SoldeNiaLive.Interfaces;
 using System;
+using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
 using System.Timers;
@@ -25,6 +27,11 @@ namespace DravaFen.Features.Rayfin
             this.restHelper = restHelper;
             isRecordingTimer.Elapsed += async (_, _) => await PollAsync();
             durationTimer.Tick += (_, _) => RecordingDurationChanged?.Invoke(this, durationTimer.Duration);
+        }
+
+        /// <summary>The camera records its own picture: it needs neither the channel's inputs nor the dispatcher.</summary>
+        public RayfinInternalRecorder(RestHelper restHelper, IEnumerable<IPreviewInput> inputs, IDispatcher dispatcher) : this(restHelper)
+        {
         }
 
         public event EventHandler<TimeSpan>? RecordingDurationChanged;
