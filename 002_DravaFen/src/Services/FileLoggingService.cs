@@ -1,4 +1,5 @@
 using SoldeNiaTools.Interfaces;
+using System;
 using System.IO;
 
 namespace DravaFen.Services
@@ -8,14 +9,30 @@ namespace DravaFen.Services
     /// </summary>
     public class FileLoggingService : ILogger
     {
+        public FileLoggingService()
+        {
+        }
+
         public FileLoggingService(FileInfo file, bool isEnabled)
         {
             File = file;
             IsEnabled = isEnabled;
         }
 
-        public FileInfo File { get; }
+        public FileInfo File { get; set; }
 
-        public bool IsEnabled { get; }
+        public bool IsEnabled { get; } = true;
+
+        /// <summary>Adds the line to the file, whose folder is made when missing; nothing while disabled or with no file.</summary>
+        public void Log(string line)
+        {
+            if (!IsEnabled || File is null)
+                return;
+            lock (this)
+            {
+                File.Directory.Create();
+                System.IO.File.AppendAllText(File.FullName, line + Environment.NewLine);
+            }
+        }
     }
 }

@@ -8,6 +8,9 @@ namespace SoldeNia.Standard.Models
 
         public bool IsArchived { get; set; }
 
+        /// <summary>Whether the presentation carries data along with its streams.</summary>
+        public bool IsDataEnabled { get; set; }
+
         public bool IsOneTime { get; set; }
     }
 }

@@ -35,6 +35,8 @@ namespace SoldeNiaTools.Communicators
             return communicator.ConnectAsync();
         }
 
+        public Task Add(ICommunicator communicator) => AddAsync(communicator);
+
         public Task SendAsync(CommunicationData data)
         {
             ICommunicator[] all;

@@ -1,3 +1,5 @@
+using Newtonsoft.Json;
+using SoldeNiaTools.Communicators.Interfaces;
 using SoldeNiaTools.ViewModels;
 
 namespace DravaFen.Features.DataRouting
@@ -11,5 +13,9 @@ namespace DravaFen.Features.DataRouting
         public DataRoutingVM(DataRoutingService routingService, int id) : base(routingService?.Output, id)
         {
         }
+
+        /// <summary>The input offered to route from.</summary>
+        [JsonIgnore]
+        public ICommunicator InputToAdd { get; set; }
     }
 }
