@@ -9,6 +9,8 @@ namespace DravaFen.Services
     /// </summary>
     public class FileLoggingService : ILogger
     {
+        private readonly object gate = new();
+
         public FileLoggingService()
         {
         }
@@ -28,7 +30,7 @@ namespace DravaFen.Services
         {
             if (!IsEnabled || File is null)
                 return;
-            lock (this)
+            lock (gate)
             {
                 File.Directory.Create();
                 System.IO.File.AppendAllText(File.FullName, line + Environment.NewLine);

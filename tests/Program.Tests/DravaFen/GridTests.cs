@@ -10,7 +10,9 @@ using DravaFen.Features.Rayfin;
 using DravaFen.Features.RDI;
 using DravaFen.Features.Recording;
 using DravaFen.Features.Stills;
+using DravaFen.Models;
 using DravaFen.Services;
+using DravaFen.ViewModels;
 using MPLATFORMLib;
 using SoldeNia.Core.Interfaces;
 using SoldeNia.Core.Services;
@@ -167,5 +169,22 @@ public class GridTests
         Assert.Equal(("Stills_${yyyy}", "${HH}${mm}${ss}.${fff}", "Recording_SYNC_${yyyy}-${MM}-${dd}"), (started.StillDirectoryTemplate, started.StillFilenameTemplate, started.RecordingDirectoryTemplate));
         Assert.Null(cameras[1].RayfinfileVM.RayfinFileService.StillDirectoryTemplate);
         Assert.False(vm.IsRefreshRequired);
+    }
+
+    [Fact]
+    public async Task ChoosingAChannelInTheGridShowsItLargeAndLeavesGridMode()
+    {
+        GlobalSettingsVM settings = new(Array.Empty<PresentationInputVM>(), Array.Empty<SoldeNiaMultiStreamingVM>(), Array.Empty<SoldeNiaWriter>(), Array.Empty<PreviewVM>(), Array.Empty<SoldeNiaRecorder>(), new InlineDispatcher(), 2) { IsGridLayout = true };
+        PriorityVideo[] videos = { new() { ID = 1 }, new() { ID = 2, PreviewVM = new PreviewVM(StartedPreview(2), 2) } };
+        PriorityVideoService service = new(videos, settings, null, new InlineDispatcher());
+        Assert.Same(videos[0], service.PriorityVideo);
+
+        service.SetPriorityVideoCmd.Execute(new object());
+        Assert.Same(videos[0], service.PriorityVideo);
+        Assert.True(settings.IsGridLayout);
+
+        service.SetPriorityVideoCmd.Execute(videos[1].PreviewVM);
+        Assert.Same(videos[1], service.PriorityVideo);
+        await Eventually.True(() => !settings.IsGridLayout);
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using DravaFen.Features.Stills;
+using DravaFen.Services;
+using DravaFen.ViewModels;
 using System.Threading.Tasks;
 using DravaFen.Features.Recording;
 using MPLATFORMLib;
@@ -57,20 +59,23 @@ public class RecordingTests
     }
 
     [Fact]
-    public async Task TheRecorderViewModelStartsAndStopsItsRecorderOnTheFileItsPathParsingNames()
+    public async Task TheRecorderViewModelStartsAndStopsItsRecorderOnTheChannelsPathAsItsParsingFillsIt()
     {
         SoldeNiaFileClass input = new();
         await input.StartAsync("rtsp://127.0.0.1/bow");
         PathParsingService parsing = new(2, () => "Bow", new PCTimeSource(), "Videos");
-        SoldeNiaRecorder recorder = new(new IPreviewInput[] { input }, Array.Empty<string>(), new SoldeNiaWriter("mp4", new MWriterClass()), parsing, parsing) { Directory = Directory.CreateTempSubdirectory() };
-        recorder.SetFilename("${channelname}_${channel}_${type}");
+        SoldeNiaRecorder recorder = new(new IPreviewInput[] { input }, Array.Empty<string>(), new SoldeNiaWriter("mp4", new MWriterClass()), parsing, parsing);
+        PicturePathVM stills = new(2, new PathService(parsing));
+        string root = Directory.CreateTempSubdirectory().FullName;
+        _ = new SCIPathSourceVM(new SCIPathSourceService(recorder, stills, null)) { BaseDirectory = new DirectoryInfo(root), DirectoryTemplate = "${type}", MediaFilenameTemplate = "${channelname}_${channel}" };
         SoldeNiaRecorderVM vm = new(2, recorder, new InlineDispatcher(), null, null);
         string file = null;
         recorder.FileStarted += (_, e) => file = e;
 
         vm.StartCmd.Execute(null);
         await Eventually.True(() => vm.IsRecording);
-        Assert.Equal(Path.Combine(recorder.Directory.FullName, "Bow_2_Videos.mp4"), file);
+        Assert.Equal(Path.Combine(root, "Videos", "Bow_2.mp4"), file);
+        Assert.Equal(Path.Combine(root, "${type}", "${channelname}_${channel}"), stills.GetFullPathTemplate());
 
         vm.StopCmd.Execute(null);
         await Eventually.True(() => !vm.IsRecording);

@@ -10,6 +10,7 @@ namespace DravaFen.Features.Data
     /// </summary>
     public class DataLoggingService
     {
+        private readonly object gate = new();
         private readonly ITimeSourceService timeSource;
         private StreamWriter writer;
 
@@ -18,7 +19,7 @@ namespace DravaFen.Features.Data
             this.timeSource = timeSource;
             notifier.DataReceived += (_, data) =>
             {
-                lock (this)
+                lock (gate)
                     writer?.WriteLine($"{timeSource.Now():O},{data.Message}");
             };
         }
@@ -31,7 +32,7 @@ namespace DravaFen.Features.Data
         /// <summary>Logs to the file from now on, in place of the one before; its folder is made when missing.</summary>
         public void Start(string path)
         {
-            lock (this)
+            lock (gate)
             {
                 writer?.Dispose();
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
@@ -42,7 +43,7 @@ namespace DravaFen.Features.Data
 
         public void Stop()
         {
-            lock (this)
+            lock (gate)
             {
                 writer?.Dispose();
                 writer = null;
