@@ -28,6 +28,9 @@ namespace SoldeNiaTools.DVR.Features.Encoding
 
         public event EventHandler<TimeSpan> RecordingDurationChanged;
 
+        /// <summary>The engine's video encoders a recording can use; the engine lists none here.</summary>
+        public static string[] GetFilteredCodecs() => Array.Empty<string>();
+
         public bool ForceScaling
         {
             get => forceScaling;

@@ -5,12 +5,21 @@
 using System;
 using System.Threading.Tasks;
 using MPLATFORMLib;
+using SoldeNiaTools.Interfaces;
 using SoldeNiaTools.SoldeNiaLive.Interfaces;
 
 namespace SoldeNiaTools.SoldeNiaLive.Models
 {
     public class SoldeNiaFileClass : MFileClass, IFileClass, IPreviewInput
     {
+        public SoldeNiaFileClass()
+        {
+        }
+
+        public SoldeNiaFileClass(ILogger logger)
+        {
+        }
+
         public event EventHandler<bool?> IsStartedChanged;
 
         public event EventHandler Connected;

@@ -5,6 +5,7 @@ using System;
 using System.Threading.Tasks;
 using MPLATFORMLib;
 using SoldeNia.Core.Enums;
+using SoldeNiaTools.Interfaces;
 using SoldeNiaTools.SoldeNiaLive.Interfaces;
 
 namespace SoldeNiaTools.SoldeNiaLive.Models
@@ -14,6 +15,10 @@ namespace SoldeNiaTools.SoldeNiaLive.Models
         public SoldeNiaWebRTCOutput(MWebRTC_PluginClass plugin)
         {
             Plugin = plugin;
+        }
+
+        public SoldeNiaWebRTCOutput(MWebRTC_PluginClass plugin, ILogger logger) : this(plugin)
+        {
         }
 
         public event EventHandler<string> Error;

@@ -3,6 +3,7 @@
 // is a selection of another kind of input.
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using SoldeNiaTools.SoldeNiaLive.Interfaces;
 
 namespace SoldeNiaTools.SoldeNiaLive.Services
@@ -29,6 +30,13 @@ namespace SoldeNiaTools.SoldeNiaLive.Services
         public event EventHandler<bool?> IsStartedChanged;
 
         public event EventHandler<IPreviewInputVM> SelectedInputTypeChanged;
+
+        /// <summary>Makes the input the channel's selected one.</summary>
+        public Task SelectInput(IPreviewInputVM input)
+        {
+            SelectedInput = input;
+            return Task.CompletedTask;
+        }
 
         public IPreviewInputVM SelectedInput
         {

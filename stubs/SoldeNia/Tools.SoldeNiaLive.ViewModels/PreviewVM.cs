@@ -3,12 +3,15 @@
 // frame, the engine showing no picture.
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.PixelFormats;
 using SoldeNia.Core.Enums;
+using SoldeNiaTools.SoldeNiaLive.Interfaces;
 using SoldeNiaTools.SoldeNiaLive.Models;
+using SoldeNiaTools.SoldeNiaLive.Services;
 
 namespace SoldeNiaTools.SoldeNiaLive.ViewModels
 {
@@ -28,6 +31,26 @@ namespace SoldeNiaTools.SoldeNiaLive.ViewModels
             Id = id;
             isStarted = preview.IsStarted == true;
             preview.IsStartedChanged += (_, e) => IsStarted = e == true;
+        }
+
+        /// <summary>
+        /// A channel's preview of its inputs: each time one of them starts or stops, it shows the
+        /// first input that is started, or stops when none is.
+        /// </summary>
+        public PreviewVM(SoldeNiaPreview preview, IPreviewInput[] inputs, InputMonitorService inputMonitor, int id) : this(preview, id)
+        {
+            inputMonitor.IsStartedChanged += (_, _) =>
+            {
+                IPreviewInput shown = inputs.FirstOrDefault(i => i?.IsStarted == true);
+                if (shown != null)
+                {
+                    preview.Start(shown);
+                }
+                else if (preview.IsStarted == true)
+                {
+                    preview.Stop();
+                }
+            };
         }
 
         public event EventHandler<bool> IsStartedChanged;
