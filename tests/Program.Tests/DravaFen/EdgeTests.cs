@@ -52,7 +52,7 @@ public class EdgeTests
         var preview = new SoldeNiaPreview(2);
         var picture = new MLiveClass();
         preview.Start(picture);
-        var data = new EdgeDataOutputService();
+        var data = new EdgeDataOutputService(null, null);
         var model = new EdgeServerModel { Address = IPAddress.Parse("192.0.2.10"), Port = 44301 };
         var output = new EdgeWebRTCOutputVM(preview, new SoldeNiaWebRTCOutput(plugin), model, new VideoScalingService(), data, null, new InlineDispatcher(), 2);
         var publisher = new EdgeSourcesService(new(), new[] { (output, (Func<string>)(() => "Bow camera")) }, new InlineDispatcher());

@@ -1,23 +1,28 @@
 using System.Threading.Tasks;
+using MPLATFORMLib;
+using SoldeNiaTools.SoldeNiaLive.Interfaces;
 using SoldeNiaTools.SoldeNiaLive.Models;
 
 namespace DravaFen.Features.DataSync
 {
     /// <summary>
-    /// A WebRTC stream input whose data comes embedded in the stream.
+    /// A network stream input (WebRTC or a file source) whose data comes embedded in the stream.
     /// </summary>
-    public class EmbeddedDataInput : IDataStreamInput
+    public class EmbeddedDataInput : IDataStreamInput, IMPlugins, IPreviewInput
     {
-        private readonly SoldeNiaLiveWebRTCInput input;
+        private readonly SoldeNiaFileClass input;
 
-        public EmbeddedDataInput(SoldeNiaLiveWebRTCInput input)
+        public EmbeddedDataInput(SoldeNiaFileClass input)
         {
             this.input = input;
         }
 
+        public bool? IsStarted => input.IsStarted;
+
         public string GetAddress() => input.Address;
 
-        public void LockResolution(string resolution) => input.LockResolution(resolution);
+        /// <summary>A WebRTC stream keeps the resolution; a file source plays its own.</summary>
+        public void LockResolution(string resolution) => (input as SoldeNiaLiveWebRTCInput)?.LockResolution(resolution);
 
         public Task StartAsync(string address) => input.StartAsync(address);
 

@@ -1,3 +1,7 @@
+using Microsoft.AspNetCore.SignalR.Client;
+using SoldeNiaTools.Communicators;
+using System;
+
 namespace DravaFen.Features.Edge
 {
     /// <summary>
@@ -5,6 +9,10 @@ namespace DravaFen.Features.Edge
     /// </summary>
     public class EdgeDataOutputService
     {
+        public EdgeDataOutputService(DataRelayService dataRelay, Func<HubConnection> getHubConnection)
+        {
+        }
+
         public bool IsStarted { get; private set; }
 
         public void Start() => IsStarted = true;

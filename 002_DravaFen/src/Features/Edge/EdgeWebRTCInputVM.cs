@@ -3,6 +3,7 @@ using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Ioc;
 using Newtonsoft.Json;
 using SoldeNia.Core.Desktop.Messaging.Interfaces;
+using SoldeNia.Standard.Interfaces;
 using DravaFen.Features.DataSync;
 using SoldeNiaTools.Attributes;
 using SoldeNiaTools.SoldeNiaLive.Interfaces;
@@ -18,7 +19,7 @@ using Application = System.Windows.Application;
 namespace DravaFen.Features.Edge
 {
 	[Obfuscation(Exclude = true)]
-	public class EdgeWebRTCInputVM : ObservableObject, IPreviewInputVM
+	public class EdgeWebRTCInputVM : ObservableObject, IPreviewInputVM, ISetting, IId
 	{
 		#region Private Fields
 

@@ -8,6 +8,7 @@ using System.Windows.Media;
 using GalaSoft.MvvmLight;
 using Newtonsoft.Json;
 using SoldeNia.Core.Desktop.Messaging.Interfaces;
+using SoldeNia.Standard.Interfaces;
 using SoldeNiaTools.Attributes;
 using SoldeNiaTools.Interfaces;
 using SoldeNiaTools.SoldeNiaLive.Interfaces;
@@ -20,7 +21,7 @@ namespace DravaFen.Features.EthernetInput
     /// file source.
     /// </summary>
     [Obfuscation(Exclude = true)]
-    public class EthernetInputVM : ObservableObject, IPreviewInputVM
+    public class EthernetInputVM : ObservableObject, IPreviewInputVM, ISetting, IId
     {
         protected readonly IDialogService dialog;
         protected readonly ILogger logger;
@@ -79,6 +80,21 @@ namespace DravaFen.Features.EthernetInput
         public string Transport { get; set; }
 
         public string UserEnteredAddress { get; set; }
+
+        /// <summary>Takes the saved stream and options, and plays the stream again if it was playing.</summary>
+        public async Task ApplySettingsAsync(object clone)
+        {
+            var saved = (EthernetInputVM)clone;
+            RTSPAddress = saved.RTSPAddress;
+            Parameters = saved.Parameters;
+            UserEnteredAddress = saved.UserEnteredAddress;
+            IsLowLatencyMode = saved.IsLowLatencyMode;
+            Transport = saved.Transport;
+            if (saved.IsStarted == true)
+            {
+                await StartAsync();
+            }
+        }
 
         /// <summary>Selects a resolution written as WidthxHeight, for example "1280x720".</summary>
         public void SelectResolution(string resolution)

@@ -18,7 +18,7 @@ namespace DravaFen.Features.RDI
         private readonly Timer timer = new();
         private bool isRDIing;
 
-        public RDIService(IAsyncPictureTaker pictureTaker, IAsyncPictureSaver pictureSaver)
+        public RDIService(IAsyncPictureTaker pictureTaker, IAsyncPictureSaver pictureSaver, PathService picturePathService, RestHelper restHelper)
         {
             this.pictureTaker = pictureTaker;
             this.pictureSaver = pictureSaver;

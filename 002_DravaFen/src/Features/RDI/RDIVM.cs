@@ -3,8 +3,11 @@ using GalaSoft.MvvmLight.CommandWpf;
 using Newtonsoft.Json;
 using SoldeNia.Core.Desktop.Messaging.Interfaces;
 using SoldeNia.Standard.Interfaces;
+using DravaFen.Features.Rayfin;
 using DravaFen.Features.Stills;
 using SoldeNiaTools.Attributes;
+using SoldeNiaTools.SoldeNiaLive.Services;
+using SoldeNiaTools.SoldeNiaLive.ViewModels;
 using System;
 using System.Reflection;
 using System.Threading.Tasks;
@@ -19,6 +22,7 @@ namespace DravaFen.Features.RDI
     {
         private readonly IDialogService dialogService;
         private readonly PathService picturePathService;
+        private readonly RayfinPathService rayfinPathService;
         private readonly RDIService rdiService;
         private int rdiRate = 5;
         private RelayCommand? startRDICmd;
@@ -30,11 +34,12 @@ namespace DravaFen.Features.RDI
             Id = id;
         }
 
-        public RDIVM(IDialogService dialogService, RDIService rdiService, PathService picturePathService, int id) : this(id)
+        public RDIVM(IDialogService dialogService, RDIService rdiService, PathService picturePathService, RayfinPathService rayfinPathService, int id, RestHelper restHelper, InputMonitorService inputMonitor, PreviewVM previewVM) : this(id)
         {
             this.dialogService = dialogService;
             this.rdiService = rdiService;
             this.picturePathService = picturePathService;
+            this.rayfinPathService = rayfinPathService;
         }
 
         [PrimaryKey]
@@ -61,9 +66,11 @@ namespace DravaFen.Features.RDI
             return Task.CompletedTask;
         }
 
+        /// <summary>Stills the camera keeps itself need the camera's path, the others this computer's.</summary>
         public void StartRDI()
         {
-            if (!picturePathService.IsPathValid(out string reason))
+            string reason;
+            if (rdiService.IsInternalRDI ? !rayfinPathService.IsPathValid("Still", out reason) : !picturePathService.IsPathValid(out reason))
             {
                 dialogService.Show(reason);
                 return;

@@ -3,6 +3,8 @@ using System.Threading.Tasks;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using SoldeNia.Core.Desktop.Messaging.Interfaces;
+using SoldeNia.Standard.Interfaces;
+using SoldeNiaTools.Attributes;
 using SoldeNiaTools.Interfaces;
 
 namespace DravaFen.Features.Rayfin
@@ -11,7 +13,7 @@ namespace DravaFen.Features.Rayfin
     /// The camera's zoom, focus and exposure. Each step or value is sent to the camera, and a value
     /// the camera takes becomes the shown one.
     /// </summary>
-    public class RayfinControlVM : ObservableObject
+    public class RayfinControlVM : ObservableObject, ISetting, IId
     {
         /// <summary>The ISO steps, 50 to 3200.</summary>
         private static readonly int[] IsoSteps = { 50, 100, 200, 400, 800, 1600, 3200 };
@@ -42,6 +44,7 @@ namespace DravaFen.Features.Rayfin
             Id = id;
         }
 
+        [PrimaryKey]
         public int Id { get; set; }
 
         public float MaxFocus { get; } = 10f;
@@ -140,6 +143,9 @@ namespace DravaFen.Features.Rayfin
         {
             if (await restHelper.SetCameraAsync(nameof(ISO), value)) ISO = value;
         }
+
+        /// <summary>The camera keeps its own exposure, focus and zoom: none is sent back to it.</summary>
+        public Task ApplySettingsAsync(object clone) => Task.CompletedTask;
 
         public async Task SetShutterAsync(int value)
         {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using SoldeNia.Core.Services;
 
 namespace DravaFen.Features.Rayfin
@@ -16,6 +17,9 @@ namespace DravaFen.Features.Rayfin
         public RayfinRentalAssets(StreamFunctionsService streamFunctionsService)
         {
         }
+
+        /// <summary>Reads the licensed cameras from the cloud, which grants none here.</summary>
+        public Task UpdateLicensedRayfins() => Task.CompletedTask;
 
         public bool IsRayfinLicensed(string cameraName) => cameraName != null && licensedRayfins.Contains(cameraName);
     }

@@ -1,3 +1,7 @@
+using SoldeNia.Core.Desktop.Messaging.Interfaces;
+using SoldeNiaTools.Communicators;
+using SoldeNiaTools.Extras;
+using SoldeNiaTools.ViewModels;
 using System;
 using System.Net;
 
@@ -9,6 +13,33 @@ namespace DravaFen.Features.Rayfin
     /// </summary>
     public class RayfinService
     {
+        public RayfinService(SystemInfoVM systemInfo,
+                             RayfinRTSPInputVM rayfinInput,
+                             RayfinControlVM rayfinControl,
+                             RayfinIPService rayfinIPService,
+                             RayfinNetworkVM rayfinNetwork,
+                             WhiteBalanceVM whiteBalance,
+                             AuxDevicesVM auxDevicesVM0,
+                             AuxDevicesVM auxDevicesVM1,
+                             PanAndTiltVM panAndTilt,
+                             LEDSettingsVM ledSettings,
+                             LaserSettingsVM laserSettings,
+                             DataIOCollectionVM dataIOCollection,
+                             RayfinDefinedDataVM definedData,
+                             FunctionalSafety functionalSafety,
+                             SubCUDPListener udpListener,
+                             IMUVM imu,
+                             RayfinFileVM rayfinFileVM,
+                             RayfinTimeVM rayfinTime,
+                             IDialogService dialog,
+                             RestHelper restHelper,
+                             ObservableDictionary<int, ExpansionOutputService> expansionOutputs,
+                             ExpansionVM expansion,
+                             MultiSenseSettingsVM multiSenseSettings)
+            : this(rayfinInput, rayfinControl, rayfinIPService, auxDevicesVM0, auxDevicesVM1, ledSettings, laserSettings, rayfinFileVM)
+        {
+        }
+
         public RayfinService(RayfinRTSPInputVM rayfinInput,
                              RayfinControlVM rayfinControl,
                              RayfinIPService rayfinIPService,
