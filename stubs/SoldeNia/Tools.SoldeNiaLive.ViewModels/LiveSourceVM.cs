@@ -64,7 +64,6 @@ namespace SoldeNiaTools.SoldeNiaLive.ViewModels
 
         public Task StartAsync()
         {
-            source?.DeviceSet("video", VideoDevice, VideoInput);
             source?.ObjectStart(null);
             IsStarted = true;
             return Task.CompletedTask;
