@@ -8,6 +8,10 @@ namespace DravaFen.Services
     /// </summary>
     public class FileLoggingService : ILogger
     {
+        public FileLoggingService()
+        {
+        }
+
         public FileLoggingService(FileInfo file, bool isEnabled)
         {
             File = file;
