@@ -1923,7 +1923,7 @@ namespace DravaFen
 
             _ = Task.Run(async () =>
             {
-                WebServer webServer = new(o => o.WithUrlPrefix("http://*:8088").WithMode(HttpListenerMode.EmbedIO))
+                WebServer webServer = new WebServer(o => o.WithUrlPrefix("http://*:8088").WithMode(HttpListenerMode.EmbedIO))
                     .WithLocalSessionManager()
                     .WithCors()
                     .WithWebApi("/api/recording", m => m.WithController(() => new RecordingController(recorders.ToArray()[0])))
@@ -1945,7 +1945,7 @@ namespace DravaFen
             {
                 _ = Task.Run(async () =>
                 {
-                    WebServer webServer = new(o => o.WithUrlPrefix("http://*:80").WithMode(HttpListenerMode.EmbedIO))
+                    WebServer webServer = new WebServer(o => o.WithUrlPrefix("http://*:80").WithMode(HttpListenerMode.EmbedIO))
                         .WithLocalSessionManager()
                         .WithCors()
                         .WithStaticFolder("/", "InspectorDesktop", true);
@@ -1965,7 +1965,7 @@ namespace DravaFen
 
             _ = Task.Run(async () =>
             {
-                WebServer webServer = new(o => o.WithUrlPrefix("http://*:13001").WithMode(HttpListenerMode.EmbedIO))
+                WebServer webServer = new WebServer(o => o.WithUrlPrefix("http://*:13001").WithMode(HttpListenerMode.EmbedIO))
                     .WithLocalSessionManager()
                     .WithCors()
                     .WithStaticFolder("/", "InspectorDesktop", true);
@@ -2006,7 +2006,7 @@ namespace DravaFen
 
             _ = Task.Run(async () =>
             {
-                WebServer webServer = new(o => o.WithUrlPrefix("http://*:13000").WithMode(HttpListenerMode.EmbedIO))
+                WebServer webServer = new WebServer(o => o.WithUrlPrefix("http://*:13000").WithMode(HttpListenerMode.EmbedIO))
                     .WithLocalSessionManager()
                     .WithCors()
                     .WithWebApi("/api/inspector", m => m.WithController(() => ioc.CreateInstance<RestInspectorController>()))
@@ -2030,7 +2030,7 @@ namespace DravaFen
         {
             _ = Task.Run(async () =>
                 {
-                    WebServer webServer = new(HttpListenerMode.EmbedIO, "http://*:11000")
+                    WebServer webServer = new WebServer(HttpListenerMode.EmbedIO, "http://*:11000")
                         .WithLocalSessionManager()
                         .WithCors()
                         .WithWebApi("/api/profile", m => m.WithController(() => ioc.CreateInstance<RestProfileController>()));
@@ -2049,7 +2049,7 @@ namespace DravaFen
         {
             _ = Task.Run(async () =>
             {
-                WebServer webServer = new(o => o.WithUrlPrefix("http://*:10000").WithMode(HttpListenerMode.EmbedIO))
+                WebServer webServer = new WebServer(o => o.WithUrlPrefix("http://*:10000").WithMode(HttpListenerMode.EmbedIO))
                     .WithLocalSessionManager()
                     .WithCors()
                     .WithWebApi("/api/adb", m => m.WithController(() => ioc.CreateInstance<AdbController>()));
