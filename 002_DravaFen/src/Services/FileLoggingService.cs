@@ -1,4 +1,5 @@
 using SoldeNiaTools.Interfaces;
+using System;
 using System.IO;
 
 namespace DravaFen.Services
@@ -8,6 +9,8 @@ namespace DravaFen.Services
     /// </summary>
     public class FileLoggingService : ILogger
     {
+        private readonly object gate = new();
+
         public FileLoggingService()
         {
         }
@@ -18,8 +21,20 @@ namespace DravaFen.Services
             IsEnabled = isEnabled;
         }
 
-        public FileInfo File { get; }
+        public FileInfo File { get; set; }
 
-        public bool IsEnabled { get; }
+        public bool IsEnabled { get; } = true;
+
+        /// <summary>Adds the line to the file, whose folder is made when missing; nothing while disabled or with no file.</summary>
+        public void Log(string line)
+        {
+            if (!IsEnabled || File is null)
+                return;
+            lock (gate)
+            {
+                File.Directory.Create();
+                System.IO.File.AppendAllText(File.FullName, line + Environment.NewLine);
+            }
+        }
     }
 }
