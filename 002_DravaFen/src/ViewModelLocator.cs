@@ -21,7 +21,6 @@ using SoldeNia.Core.Interfaces;
 using SoldeNia.Core.Models;
 using SoldeNia.Core.Services;
 using SoldeNia.Inspector.WPF.UI.Services;
-using SoldeNia.Inspector.WPF.UI.ViewModels;
 using SoldeNia.Inspector.WPF.ViewModels;
 using SoldeNia.Standard.Extensions;
 using SoldeNia.Standard.Inspections.Services;
@@ -51,14 +50,12 @@ using DravaFen.Features.MSAL;
 using DravaFen.Features.Nexus;
 using DravaFen.Features.Onvif;
 using DravaFen.Features.Orphie;
-using DravaFen.Features.Output;
 using DravaFen.Features.Profiles;
 using DravaFen.Features.Rayfin;
 using DravaFen.Features.Recording;
 using DravaFen.Features.Reconnection;
 using DravaFen.Features.RDI;
 using DravaFen.Features.RTSPOutput;
-using DravaFen.Features.Signalling;
 using DravaFen.Features.STR;
 using DravaFen.Features.Stills;
 using DravaFen.Features.VideoOutput;
@@ -96,7 +93,6 @@ using SoldeNiaTools.SoldeNiaLive.Services;
 using SoldeNiaTools.SoldeNiaLive.ViewModels;
 using SoldeNiaTools.SubCUI.Controls;
 using SoldeNiaTools.SubCUI.Services;
-using SoldeNiaTools.SubCUI.ViewModels;
 using SoldeNiaTools.ViewModels;
 using SoldeNiaTools.Zeroconf;
 using System;
@@ -140,7 +136,7 @@ namespace DravaFen
         private InspectionFilePickingService dialogFilePickingService;
         private DivePlanVM divePlanVM;
         private EdgeServerVM edgeServerVM;
-        private EventsVM eventsVM;
+        private RecordingViewModel eventsVM;
         private FolderPickingService folderPickingService;
         private GlobalSettingsVM globalSettings;
         private bool hasStartedLogginIn;
@@ -296,7 +292,7 @@ namespace DravaFen
 
         public EnvironmentService EnvironmentService { get; private set; }
 
-        public EventsVM EventsVM
+        public RecordingViewModel EventsVM
         {
             get => eventsVM;
             private set => Set(nameof(EventsVM), ref eventsVM, value);
