@@ -30,8 +30,20 @@ namespace SoldeNia.Core.Desktop.IOC
         public void Register<TInterface, TClass>(bool createInstanceImmediately = false) where TInterface : class where TClass : class, TInterface
             => container.Register<TInterface, TClass>(createInstanceImmediately);
 
+        /// <summary>
+        /// Both parts of the program register some services (the dispatcher) in the one container:
+        /// the first registration stands, where MvvmLight would throw.
+        /// </summary>
         public void Register<TClass>(Func<TClass> factory, bool createInstanceImmediately = false) where TClass : class
-            => container.Register(factory, createInstanceImmediately);
+        {
+            try
+            {
+                container.Register(factory, createInstanceImmediately);
+            }
+            catch (InvalidOperationException)
+            {
+            }
+        }
 
         public void Register<TClass>(Func<TClass> factory, string key, bool createInstanceImmediately = false) where TClass : class
             => container.Register(factory, key, createInstanceImmediately);
