@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using DravaFen.Features.EthernetInput;
 using DravaFen.Features.Rayfin;
 using DravaFen.Features.Recording;
+using SoldeNiaTools.Enums;
 using SoldeNiaTools.SoldeNiaLive.Interfaces;
 using SoldeNiaTools.SoldeNiaLive.Models;
 using SoldeNiaTools.SoldeNiaLive.Services;
@@ -80,6 +81,14 @@ public class CameraTests : IClassFixture<RayfinCameraFixture>
         Assert.Equal("400", (await RayfinCameraFixture.SettingsAsync("127.0.0.2"))["ISO"]);
         Assert.Equal("400", (await RayfinCameraFixture.SettingsAsync("127.0.0.3"))["ISO"]);
         Assert.Equal(new[] { 1, 2 }, multi.GetStartedRayfinIDs());
+    }
+
+    [Fact]
+    public async Task ACameraWithNoAddressYetAnswersNothingAndItsInternalRecordingStaysStopped()
+    {
+        var recorder = new RayfinInternalRecorder(new RestHelper(new RayfinIPService()));
+        Assert.Equal(string.Empty, await recorder.StartAsync());
+        Assert.Equal(RecordingStates.Stopped, recorder.RecordingState);
     }
 
     [Fact]

@@ -39,14 +39,14 @@ namespace DravaFen.Features.Rayfin
         }
 
         public static Task<HttpResponseMessage> RestGetResponseAsync(IPAddress ip, string route, int timeout)
-            => SendAsync(new HttpRequestMessage(HttpMethod.Get, GetUri(ip, route)), timeout);
+            => SendAsync(() => new HttpRequestMessage(HttpMethod.Get, GetUri(ip, route)), timeout);
 
         /// <summary>Reads a route of this channel's camera.</summary>
         public Task<T> RestGetAsync<T>(string route, int timeout) => RestGetAsync<T>(ipService.IPAddress, route, timeout);
 
         /// <summary>Posts to a route of this channel's camera.</summary>
         public Task<HttpResponseMessage> RestPostAsync(string route, HttpContent content, int timeout)
-            => SendAsync(new HttpRequestMessage(HttpMethod.Post, GetUri(ipService.IPAddress, route)) { Content = content }, timeout);
+            => SendAsync(() => new HttpRequestMessage(HttpMethod.Post, GetUri(ipService.IPAddress, route)) { Content = content }, timeout);
 
         /// <summary>Sends one camera setting, for example "ISO" 400; true when the camera took it.</summary>
         public async Task<bool> SetCameraAsync(string name, object value)
@@ -58,14 +58,15 @@ namespace DravaFen.Features.Rayfin
 
         private static Uri GetUri(IPAddress ip, string route) => new($"http://{ip}:{Port}{route}");
 
-        private static async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, int timeout)
+        /// <summary>A camera with no address yet (its URI has no host) answers as one that does not answer.</summary>
+        private static async Task<HttpResponseMessage> SendAsync(Func<HttpRequestMessage> request, int timeout)
         {
             using var cancel = new CancellationTokenSource(timeout);
             try
             {
-                return await Http.SendAsync(request, cancel.Token);
+                return await Http.SendAsync(request(), cancel.Token);
             }
-            catch (Exception e) when (e is HttpRequestException or OperationCanceledException)
+            catch (Exception e) when (e is HttpRequestException or OperationCanceledException or UriFormatException)
             {
                 return null;
             }
