@@ -922,7 +922,7 @@ namespace DravaFen
                 var channelIndex = i + 1;
                 var key = channelIndex.ToString(CultureInfo.InvariantCulture);
                 ChannelNameVM channelNameVM = new(channelIndex);
-                ioc.Register(() => channelNameVM, channelIndex.ToString());
+                ioc.Register(() => channelNameVM, channelIndex.ToString(), true);
                 settingsService.Register(channelNameVM);
 
                 if (channelIndex == 1)
