@@ -118,7 +118,6 @@ namespace DravaFen.ViewModels
 
         public TransmissionTypes TransmissionType { get; private set; }
 
-        /// <summary>The stream's key on the cloud: the presentation's, empty without one.</summary>
         public Task ApplySettingsAsync(object clone)
         {
             var settings = (SoldeNiaMultiStreamingVM)clone;
@@ -131,6 +130,7 @@ namespace DravaFen.ViewModels
             return Task.CompletedTask;
         }
 
+        /// <summary>The stream's key on the cloud: the presentation's, empty without one.</summary>
         public string GetStreamKey() => Presentation is null ? string.Empty : Presentation.Id.ToString();
 
         public void SetTransmissionType(TransmissionTypes transmissionType) => TransmissionType = transmissionType;
