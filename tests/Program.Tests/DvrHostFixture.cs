@@ -4,6 +4,11 @@ using System.IO;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.SignalR;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
 using SoldeNiaTools.Interfaces;
 using Xunit;
 
@@ -86,5 +91,23 @@ public static class Eventually
             Assert.True(DateTime.UtcNow < deadline, "The condition did not hold in time.");
             await Task.Delay(50);
         }
+    }
+}
+
+public static class LoopbackHub
+{
+    /// <summary>Hosts THub at the route on the address given (a free loopback port by default), with the service it takes.</summary>
+    public static async Task<WebApplication> StartAsync<THub, TService>(string route, TService service, string url = "http://127.0.0.1:0")
+        where THub : Hub where TService : class
+    {
+        var builder = WebApplication.CreateSlimBuilder();
+        builder.WebHost.UseUrls(url);
+        builder.Logging.ClearProviders();
+        builder.Services.AddSignalR();
+        builder.Services.AddSingleton(service);
+        WebApplication app = builder.Build();
+        app.MapHub<THub>(route);
+        await app.StartAsync();
+        return app;
     }
 }

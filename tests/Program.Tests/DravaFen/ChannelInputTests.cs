@@ -69,9 +69,7 @@ public class ChannelInputTests
         await ethernet.StartAsync("rtsp://127.0.0.1/bow");
 
         source.ObjectClose();
-        for (int i = 0; i < 50 && source.IsStarted != true; i++)
-            await Task.Delay(100);
-        Assert.True(source.IsStarted);
+        await Eventually.True(() => source.IsStarted == true, 5);
         Assert.Equal("rtsp://127.0.0.1/bow", source.Address);
 
         await ethernet.StopAsync();

@@ -8,10 +8,7 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using DravaFen.Features.Edge;
 using Microsoft.AspNetCore.Builder;
-using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.SignalR;
-using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Logging;
 using MPLATFORMLib;
 using SoldeNiaTools.SoldeNiaLive.Models;
 using SoldeNiaTools.SoldeNiaLive.Services;
@@ -38,14 +35,7 @@ public class EdgeTests
     public async Task ARefreshFindsTheChannelAnotherMachinePublishesAtTheEdgeServersAddress()
     {
         var identities = new ConcurrentDictionary<string, Dictionary<string, string>>();
-        var builder = WebApplication.CreateSlimBuilder();
-        builder.WebHost.UseUrls("http://127.0.0.1:0");
-        builder.Logging.ClearProviders();
-        builder.Services.AddSignalR();
-        builder.Services.AddSingleton(identities);
-        await using var app = builder.Build();
-        app.MapHub<EdgeHub>("/controllerhub");
-        await app.StartAsync();
+        await using var app = await LoopbackHub.StartAsync<EdgeHub, ConcurrentDictionary<string, Dictionary<string, string>>>("/controllerhub", identities);
         string server = new Uri(app.Urls.First()).Authority;
 
         var plugin = new MWebRTC_PluginClass();

@@ -8,11 +8,8 @@ using DravaFen.Features.Identity;
 using DravaFen.Features.MSAL;
 using DravaFen.Services;
 using Microsoft.AspNetCore.Builder;
-using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.AspNetCore.SignalR.Client;
-using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Logging;
 using SoldeNia.Core.Desktop.IOC;
 using SoldeNia.Core.Services;
 using SoldeNiaTools.Helpers;
@@ -34,15 +31,7 @@ public class HubTests
     private static async Task<(WebApplication App, Task<Dictionary<string, string>> Registered)> StartHubAsync(string url)
     {
         var registered = new TaskCompletionSource<Dictionary<string, string>>(TaskCreationOptions.RunContinuationsAsynchronously);
-        var builder = WebApplication.CreateSlimBuilder();
-        builder.WebHost.UseUrls(url);
-        builder.Logging.ClearProviders();
-        builder.Services.AddSignalR();
-        builder.Services.AddSingleton(registered);
-        WebApplication app = builder.Build();
-        app.MapHub<IdentityHub>("/ClientHub");
-        await app.StartAsync();
-        return (app, registered.Task);
+        return (await LoopbackHub.StartAsync<IdentityHub, TaskCompletionSource<Dictionary<string, string>>>("/ClientHub", registered, url), registered.Task);
     }
 
     [Fact]
