@@ -16,7 +16,7 @@ namespace DravaFen.Services
         public static readonly int NumberOfInputs = 1;
 
         public static readonly bool UseCodeMeter = true;
-        public static readonly bool AllowOnlyRentalAssets = false;
+        public static readonly bool AllowOnlyRentalAssets = true;
         public static readonly bool ShowRayfinOnly = false;
 
         public static readonly bool HasGPU_h264 = true;

@@ -8,8 +8,9 @@ namespace DravaFen.Services
 {
     /// <summary>
     /// Logs the program in at start: the machine's licence is validated (Validated tells the
-    /// answer), the user signs in, and LoggedIn gives the id of the user's group. The services are
-    /// taken from the container when the log-in runs, since they are registered after this one.
+    /// answer); a refused validation ends the log-in, a valid one signs the user in, and LoggedIn
+    /// gives the id of the user's group. The services are taken from the container when the
+    /// log-in runs, since they are registered after this one.
     /// </summary>
     public class StreamLogInService
     {
@@ -24,7 +25,8 @@ namespace DravaFen.Services
 
         public async Task LogIn()
         {
-            await ioc.GetInstance<ValidationService>().ValidateAsync();
+            if (!(await ioc.GetInstance<ValidationService>().ValidateAsync()).IsSuccess)
+                return;
             string groupId = await ioc.GetInstance<SignInService>().SignInAsync();
             LoggedIn?.Invoke(this, groupId);
         }

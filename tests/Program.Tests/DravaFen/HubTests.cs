@@ -64,20 +64,33 @@ public class HubTests
     }
 
     [Fact]
+    public async Task ARefusedValidationEndsTheLogInBeforeTheSignIn()
+    {
+        var ioc = new SimpleIoc();
+        ioc.Register(() => new ValidationService(new Uri("http://127.0.0.1/")));
+        ioc.Register(() => new SignInService(new MSALClientHelper(new AzureADConfig()), new MSGraphHelper(new MSGraphApiConfig(), null)));
+        var login = ioc.CreateInstance<StreamLogInService>(ioc, 1);
+        bool loggedIn = false;
+        login.LoggedIn += (_, _) => loggedIn = true;
+
+        await login.LogIn();
+
+        Assert.False(loggedIn);
+    }
+
+    /// <summary>The client hub as ConfigureClientHub builds it and LogInAsync starts it, which only a valid validation reaches: started here by the test itself.</summary>
+    [Fact]
     public async Task TheLoggedInClientRejoinsARestartedHubAndTellsItsNewConnection()
     {
         var ioc = new SimpleIoc();
         var (app, registered) = await StartHubAsync("http://127.0.0.1:0");
         string url = app.Urls.First();
-        // Built as ConfigureClientHub builds it, at the address of the test's hub.
         HubConnection connection = new HubConnectionBuilder().WithUrl(url + "/ClientHub").WithAutomaticReconnect(new ForeverRetryPolicy()).Build();
+        connection.ServerTimeout = TimeSpan.FromSeconds(60);
+        connection.KeepAliveInterval = TimeSpan.FromSeconds(2);
         ioc.Register(() => connection);
-        ioc.Register(() => new ValidationService(new Uri(url)));
-        ioc.Register(() => new SignInService(new MSALClientHelper(new AzureADConfig()), new MSGraphHelper(new MSGraphApiConfig(), null)));
         var service = ioc.CreateInstance<ClientHubConnectionService>();
-        var login = ioc.CreateInstance<StreamLogInService>(ioc, 1);
-        login.LoggedIn += (_, groupId) => ioc.CreateInstance<IdentityController>(("1.2.3", groupId));
-        await login.LogIn();
+        ioc.CreateInstance<IdentityController>(("1.2.3", "group-7"));
         await service.StartAsync();
         Dictionary<string, string> first = await registered.WaitAsync(TimeSpan.FromSeconds(10));
         Assert.Equal(connection.ConnectionId, first["ConnectionId"]);
