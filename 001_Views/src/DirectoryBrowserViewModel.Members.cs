@@ -1,7 +1,6 @@
 using Views;
 
-public sealed partial class DirectoryBrowserViewModel
-{
+public sealed partial class DirectoryBrowserViewModel {
     private async void CreateDirectory(string name) => await Command_CreateDirectoryAsync(name);
 
     private DirectoryNodeViewModel CreateNodeViewModel(string path) => new DirectoryNodeViewModel(DirectoryNode.ofUri(path), m_dispatcher);
@@ -14,11 +13,9 @@ public sealed partial class DirectoryBrowserViewModel
     /// <summary>
     /// A home listing starts from an empty list of top-level folders.
     /// </summary>
-    private void BeginInitialize()
-    {
+    private void BeginInitialize() {
         IsInitialized = false;
-        if (Root is null)
-        {
+        if (Root is null) {
             Directories.Clear();
         }
     }
