@@ -1336,6 +1336,8 @@ namespace DravaFen
 
                     SCIPathSourceService scipathSourceService = new(recorder, picturePathVM, DataLoggingVM);
                     pathSourceServices.Add(scipathSourceService);
+                    if (i == 0)
+                        scipathSourceService.BaseDirectoryChanged += (_, e) => anomaly.Directory = e;
 
                     SCIPathSourceVM scipathSourceVM = new(scipathSourceService);
                     scipathSourceVM.Id = channelIndex;
