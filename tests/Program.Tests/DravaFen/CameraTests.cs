@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
 using System.Net.Http;
 using System.Net.Http.Json;
 using System.Threading.Tasks;
@@ -88,6 +89,16 @@ public class CameraTests : IClassFixture<RayfinCameraFixture>
     {
         var recorder = new RayfinInternalRecorder(new RestHelper(new RayfinIPService()));
         Assert.Equal(string.Empty, await recorder.StartAsync());
+        Assert.Equal(RecordingStates.Stopped, recorder.RecordingState);
+    }
+
+    [Fact]
+    public async Task TheCamerasInternalRecordingStartsReadsBackRecordingAndStops()
+    {
+        var recorder = new RayfinInternalRecorder(new RestHelper(new RayfinIPService { IPAddress = IPAddress.Parse("127.0.0.3") }));
+        Assert.Equal(string.Empty, await recorder.StartAsync());
+        Assert.Equal(RecordingStates.Recording, recorder.RecordingState);
+        await recorder.StopAsync();
         Assert.Equal(RecordingStates.Stopped, recorder.RecordingState);
     }
 
