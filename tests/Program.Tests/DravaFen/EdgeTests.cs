@@ -4,12 +4,16 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Text.Json;
+using System.Threading.Channels;
 using System.Threading.Tasks;
 using DravaFen.Features.Edge;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.SignalR;
 using MPLATFORMLib;
+using SoldeNiaTools.Communicators;
 using SoldeNiaTools.SoldeNiaLive.Models;
 using SoldeNiaTools.SoldeNiaLive.Services;
 using Xunit;
@@ -31,6 +35,47 @@ public class EdgeTests
         public Task<JsonElement> GetFromPeer(string connectionId, string name) => Clients.Client(connectionId).InvokeAsync<JsonElement>(name, Context.ConnectionAborted);
     }
 
+    /// <summary>An edge server's hub that lists no machine and keeps the data sent to it.</summary>
+    public class EdgeDataHub(Channel<string> sent) : Hub
+    {
+        public IEnumerable<Dictionary<string, string>> GetIdentities() => [];
+
+        public ValueTask SendData(string message) => sent.Writer.WriteAsync(message);
+    }
+
+    [Fact]
+    public async Task TheEdgeDataOutputSendsWhatTheRelayReceivesOnlyWhileStarted()
+    {
+        var sent = Channel.CreateUnbounded<string>();
+        await using var app = await LoopbackHub.StartAsync<EdgeDataHub, Channel<string>>("/controllerhub", sent);
+        var edge = new EdgeSourcesService(new(), Array.Empty<(EdgeWebRTCOutputVM, Func<string>)>(), new InlineDispatcher());
+        await edge.ConnectAsync(new Uri(app.Urls.First()).Authority, false);
+        int port;
+        using (var free = new UdpClient(0))
+            port = ((IPEndPoint)free.Client.LocalEndPoint).Port;
+        var relay = new DataRelayService();
+        var data = new EdgeDataOutputService(relay, () => edge.GetHubConnection());
+        var relayed = Channel.CreateUnbounded<string>();
+        relay.DataReceived += (_, d) => relayed.Writer.TryWrite(d.Message);
+        await relay.AddAsync(new NamedUDPCommunicator { LocalPort = port });
+        using var udp = new UdpClient();
+        async Task Relay(string message)
+        {
+            await udp.SendAsync(Encoding.UTF8.GetBytes(message), "127.0.0.1", port);
+            Assert.Equal(message, await relayed.Reader.ReadAsync().AsTask().WaitAsync(TimeSpan.FromSeconds(10)));
+        }
+
+        data.Start();
+        await Relay("Depth=12.5");
+        Assert.Equal("Depth=12.5", await sent.Reader.ReadAsync().AsTask().WaitAsync(TimeSpan.FromSeconds(10)));
+        data.Stop();
+        await Relay("Depth=13.0");
+        data.Start();
+        await Relay("Depth=13.5");
+        Assert.Equal("Depth=13.5", await sent.Reader.ReadAsync().AsTask().WaitAsync(TimeSpan.FromSeconds(10)));
+        await edge.DisconnectAsync();
+    }
+
     [Fact]
     public async Task ARefreshFindsTheChannelAnotherMachinePublishesAtTheEdgeServersAddress()
     {
@@ -42,7 +87,7 @@ public class EdgeTests
         var preview = new SoldeNiaPreview(2);
         var picture = new MLiveClass();
         preview.Start(picture);
-        var data = new EdgeDataOutputService(null, null);
+        var data = new EdgeDataOutputService(new DataRelayService(), null);
         var model = new EdgeServerModel { Address = IPAddress.Parse("192.0.2.10"), Port = 44301 };
         var output = new EdgeWebRTCOutputVM(preview, new SoldeNiaWebRTCOutput(plugin), model, new VideoScalingService(), data, null, new InlineDispatcher(), 2);
         var publisher = new EdgeSourcesService(new(), new[] { (output, (Func<string>)(() => "Bow camera")) }, new InlineDispatcher());
