@@ -2047,7 +2047,7 @@ namespace DravaFen
         {
             _ = Task.Run(async () =>
             {
-                WebServer webServer = new WebServer(o => o.WithUrlPrefix("http://*:10000").WithMode(HttpListenerMode.EmbedIO))
+                WebServer webServer = new WebServer(o => o.WithUrlPrefix("http://localhost:10000").WithMode(HttpListenerMode.EmbedIO))
                     .WithLocalSessionManager()
                     .WithCors()
                     .WithWebApi("/api/adb", m => m.WithController(() => ioc.CreateInstance<AdbController>()));
