@@ -183,7 +183,11 @@ namespace DravaFen
         public ViewModelLocator()
         {
             ioc = SimpleIoc.Default;
-            Start();
+            Start().ContinueWith(t =>
+            {
+                EventLog.WriteEntry(SKUService.ApplicationTitle ?? "", t.Exception.GetBaseException().Message + "\nThe application will close.", EventLogEntryType.Error);
+                Environment.Exit(1);
+            }, TaskContinuationOptions.OnlyOnFaulted);
         }
 
         // User Interface
@@ -564,7 +568,7 @@ namespace DravaFen
             catch(ArgumentNullException ex)
             {
                 Console.WriteLine(ex.Message);
-                return;
+                sources = null;
             }
             if (sources == null)
                 sources = Enumerable.Empty<SoldeNiaTools.SoldeNiaLive.ViewModels.PresentationSources>();
@@ -1061,7 +1065,7 @@ namespace DravaFen
                 else
                     webRTCInput = new EmbeddedDataInput(vm);
 
-                if (i == 1 && SKUService.IsTimecodeEnabled)
+                if (i == 0 && SKUService.IsTimecodeEnabled)
                     timecodeInput = webRTCInput as EmbeddedTimecodeInput;
 
                 DropoutCounter dropout = new(vm);
