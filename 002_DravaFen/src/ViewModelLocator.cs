@@ -1160,8 +1160,6 @@ namespace DravaFen
                 if (SKUVM.AllowEdgeStreaming)
                 {
                     EdgeDataOutputService edgeDataOutputService = new EdgeDataOutputService(DataRelayService, () => edgeSourcesService?.GetHubConnection());
-                    edgeInput = new EdgeWebRTCInputVM(channelIndex, webRTCInput, sources, ioc.GetInstance<IDialogService>());
-                    settingsService.Register(edgeInput);
                     if(!SKUService.ShowRayfinOnly)
                         listInputs.Add(edgeInput);
 
@@ -1488,8 +1486,8 @@ namespace DravaFen
                     EdgeOutputVM = edgeOutput,
                     RayfinStorageService = rayfinStorageService,
                     RecordingTimer = compositeRecordingTimer,
-                    SRTOutputVM = new UDPOutputVM(preview, new MWriterClass(), "srt://127.0.0.1:54321?mode=caller", "format='mpegts' protocol='srt://' video::codec='n265' video::b='1M' audio::codec='null'"),
-                    SRTInputVM = new UDPInputVM(preview, new MFileClass(), "srt://127.0.0.1:54321?mode=listener"),
+                    SRTOutputVM = new UDPOutputVM(preview, new MWriterClass(), $"srt://127.0.0.1:{54320 + channelIndex}?mode=caller", "format='mpegts' protocol='srt://' video::codec='n265' video::b='1M' audio::codec='null'"),
+                    SRTInputVM = new UDPInputVM(preview, new MFileClass(), $"srt://127.0.0.1:{54320 + channelIndex}?mode=listener"),
                     ChannelNameVM = channelNameVM,
                     RecordingSelectionService = recordingSelectionService,
                 };
@@ -1810,7 +1808,7 @@ namespace DravaFen
             {
                 EventLog.WriteEntry(SKUVM.ApplicationTitle + ":RegisterWebServices", "Failed to retrieve servers from cloud.", EventLogEntryType.Warning);
             }
-            if (EnvironmentService.DeploymentEnvironment == DeploymentEnvironments.Development)
+            if (EnvironmentService.DeploymentEnvironment != DeploymentEnvironments.Development)
             {
                 var testServer = servers.FirstOrDefault(s => s.Name == "Test Server");
                 if(testServer is not null)
