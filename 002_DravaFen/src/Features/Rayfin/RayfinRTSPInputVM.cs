@@ -140,7 +140,7 @@ public class RayfinRTSPInputVM : EthernetInputVM, ISetting, IId
                "SoldeNia");
       }
 
-      SelectedEncoder = RTSPEncoder;
+      RTSPEncoder = SelectedEncoder;
 
       // All values are sent as strings. The resolution is formatted as WidthxHeight, for example
       // "1280x720", and the codec is sent in lower case.
@@ -207,9 +207,9 @@ public class RayfinRTSPInputVM : EthernetInputVM, ISetting, IId
 
       if (config.ContainsKey("VideoCodec"))
       {
-         // A codec outside Encoders gives null, and that null is then copied into SelectedEncoder.
+         // A codec outside Encoders gives null, which leaves SelectedEncoder as it was.
          RTSPEncoder = Encoders.FirstOrDefault(e => e.Equals(config["VideoCodec"], StringComparison.InvariantCultureIgnoreCase));
-         SelectedEncoder = RTSPEncoder;
+         SelectedEncoder = RTSPEncoder ?? SelectedEncoder;
       }
 
       {
@@ -403,7 +403,7 @@ public class RayfinRTSPInputVM : EthernetInputVM, ISetting, IId
       if (config.ContainsKey("VideoCodec"))
       {
          RTSPEncoder = Encoders.FirstOrDefault(e => e.Equals(config["VideoCodec"], StringComparison.InvariantCultureIgnoreCase));
-         SelectedEncoder = RTSPEncoder;
+         SelectedEncoder = RTSPEncoder ?? SelectedEncoder;
       }
    }
 
