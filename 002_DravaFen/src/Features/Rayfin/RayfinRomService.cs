@@ -80,7 +80,7 @@ namespace DravaFen.Features.Rayfin
             {
                 return downloadRomCmd ??= new RelayCommand(
                     async () => await DownloadRomUpdateAsync(),
-                    !IsDownloading);
+                    () => !IsDownloading);
             }
         }
 
@@ -197,7 +197,7 @@ namespace DravaFen.Features.Rayfin
                     }
                 }
 
-                if (tries >= MAX_RETRIES)
+                if (tries > MAX_RETRIES)
                 {
                     dialog.ShowDialog("Unable to remove the old Rayfin update. Please try again or restart the software. If the problem persists please contact SoldeNia support.", "SoldeNia", MessageBoxButton.OK);
                     return;
@@ -221,11 +221,13 @@ namespace DravaFen.Features.Rayfin
                 if (verMax != null && verMax > defaultVersion)
                 {
                     HttpResponseMessage r = await http.GetAsync($"/api/v2/getlinktolatestmax/{container}/{verMax.Major}.{verMax.Minor}.99999.99999");
+                    r.EnsureSuccessStatusCode();
                     link = await r.Content.ReadAsStringAsync();
                 }
                 else
                 {
                     HttpResponseMessage response = await http.GetAsync($"/api/getlinktolatest/{container}");
+                    response.EnsureSuccessStatusCode();
                     link = await response.Content.ReadAsStringAsync();
                 }
             }
