@@ -126,7 +126,7 @@ public class GridTests
     }
 
     [Theory]
-    [InlineData(2, "x=-0.25 y=0", "x=0.25 y=0")]
+    [InlineData(2, "w=0.5 h=1 x=-0.25 y=0", "x=0.25 y=0")]
     [InlineData(4, "w=0.5 h=0.5 x=-0.25 y=0.25", "x=0.25 y=0.25", "x=-0.25 y=-0.25", "x=0.25 y=-0.25")]
     public void GridMixerTilesTheStartedPreviewsRowByRow(int count, params string[] tiles)
     {

@@ -77,7 +77,7 @@ namespace DravaFen.Features.Grid
                     mixer.StreamsAdd(id, ptrs[n], "live_src", string.Empty, out MItem item, 0);
 
                     ///Add elements for each stream
-                    ((IMElements)element).ElementsAdd(string.Empty, "video", $"stream_id={id} w={w} h={w} x={w * (0.5 + col) - 0.5} y={0.5 + h * (-0.5 - row)} show=1", out MElement elem, 0);
+                    ((IMElements)element).ElementsAdd(string.Empty, "video", $"stream_id={id} w={w} h={h} x={w * (0.5 + col) - 0.5} y={0.5 + h * (-0.5 - row)} show=1", out MElement elem, 0);
                 }
             }
         }
