@@ -120,6 +120,8 @@ public class GridTests
         await Eventually.True(() => Directory.GetFiles(folder, "*.jpg").Length == 2);
         Assert.Single(Directory.GetDirectories(root));
 
+        // A recording stops even after its folder setting is cleared.
+        paths.SetBaseDirectory(null);
         vm.StopCmd.Execute(null);
         await Eventually.True(() => !vm.IsRecording);
         Assert.All(recorders, r => Assert.False(r.IsRecording));

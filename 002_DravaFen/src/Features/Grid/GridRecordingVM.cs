@@ -133,8 +133,8 @@ namespace DravaFen.Features.Grid
         }
 
         /// <summary>
-        /// Every command first checks the sync-mode folder and shows guidance instead of acting
-        /// when it is not valid.
+        /// Every command but the stops first checks the sync-mode folder and shows guidance instead
+        /// of acting when it is not valid; a recording can stop whatever became of its folder.
         /// </summary>
         [JsonIgnore]
         public RelayCommand StartCmd => startCmd ?? (startCmd = new RelayCommand(() =>
@@ -162,20 +162,12 @@ namespace DravaFen.Features.Grid
         [JsonIgnore]
         public RelayCommand StopCmd => stopCmd ?? (stopCmd = new RelayCommand(() =>
                                        {
-                                           if (!IsPathValid())
-                                           {
-                                               return;
-                                           }
                                            syncRecordingService.StopRecordingAsync();
                                        }, false));
 
         [JsonIgnore]
         public RelayCommand StopRDICmd => stopRDICmd ?? (stopRDICmd = new RelayCommand(() =>
                                           {
-                                              if (!IsPathValid())
-                                              {
-                                                  return;
-                                              }
                                               syncRecordingService.StopRDIAsync();
                                           }, false));
         [JsonIgnore]
