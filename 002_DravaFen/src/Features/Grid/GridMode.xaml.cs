@@ -33,8 +33,7 @@ namespace DravaFen.Features.Grid
         {
             var locator = Application.Current.Resources["Locator"] as ViewModelLocator;
 
-            // A null MultiRayfinStillVM with an active control VM passes this check, so the
-            // subscriptions below can meet a null still VM.
+            // With an active control VM the saves are followed even before the still VM exists.
             if (locator == null || locator.MultiRayfinControlVM == null || (locator.MultiRayfinStillVM == null && !locator.MultiRayfinControlVM.IsActive))
             {
                 return;
@@ -45,8 +44,11 @@ namespace DravaFen.Features.Grid
             locator.GridService.PictureSavingService.PictureSaved -= PictureSavingService_PictureSaved;
             locator.GridService.PictureSavingService.PictureSaved += PictureSavingService_PictureSaved;
 
-            locator.MultiRayfinStillVM.StillTaken -= MultiRayfinStillVM_StillTaken;
-            locator.MultiRayfinStillVM.StillTaken += MultiRayfinStillVM_StillTaken;
+            if (locator.MultiRayfinStillVM != null)
+            {
+                locator.MultiRayfinStillVM.StillTaken -= MultiRayfinStillVM_StillTaken;
+                locator.MultiRayfinStillVM.StillTaken += MultiRayfinStillVM_StillTaken;
+            }
         }
 
         private void PictureSavingService_PictureSaved(object sender, System.IO.FileInfo e)
