@@ -142,10 +142,9 @@ namespace DravaFen.Features.Grid {
             // recorders are stopped.
             RecordingState = RecordingStates.Starting;
 
+            // Each stop is awaited, so Stopped is reported once the recorders have finished.
             foreach (SoldeNiaRecorder recorder in this.recorders.Where(r => r.IsRecording)) {
-                // Stops are fired without being awaited, so Stopped is reported before the
-                // recorders have finished.
-                _ = recorder.StopAsync();
+                await recorder.StopAsync();
                 recorder.EnableSplitting();
                 recorder.EnableTemplating();
             }
