@@ -142,8 +142,9 @@ namespace DravaFen.Features.Grid {
             // recorders are stopped.
             RecordingState = RecordingStates.Starting;
 
-            // Each stop is awaited, so Stopped is reported once the recorders have finished.
-            foreach (SoldeNiaRecorder recorder in this.recorders.Where(r => r.IsRecording)) {
+            // Each stop is awaited, so Stopped is reported once the recorders have finished. A
+            // recorder that stopped on its own gets its splitting and templating back too.
+            foreach (SoldeNiaRecorder recorder in this.recorders) {
                 await recorder.StopAsync();
                 recorder.EnableSplitting();
                 recorder.EnableTemplating();
