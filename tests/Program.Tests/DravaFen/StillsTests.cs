@@ -9,6 +9,7 @@ using DravaFen.Features.Stills;
 using DravaFen.Services;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.Metadata.Profiles.Exif;
+using SoldeNia.Core.Enums;
 using SoldeNia.Core.Interfaces;
 using SoldeNia.Core.Services;
 using SoldeNiaTools.SoldeNiaLive.Interfaces;
@@ -73,6 +74,13 @@ public class StillsTests
 
         Assert.Null(await saver.SavePictureAsync(await source.TakePictureAsync(), taken));
         Assert.Single(Directory.GetFiles(saved.DirectoryName));
+    }
+
+    [Fact]
+    public async Task AppliedPathSettingsKeepTheChosenFileType()
+    {
+        await pathVM.ApplySettingsAsync(new PicturePathVM(1) { FileType = ImageFileTypes.Png });
+        Assert.Equal(ImageFileTypes.Png, pathVM.FileType);
     }
 
     [Fact]

@@ -105,8 +105,8 @@ namespace DravaFen.Features.Stills
                                                                     });
 
         /// <summary>
-        /// Copies the folder and templates from a settings clone; FileType is not copied. Throws if
-        /// the clone is not a PicturePathVM.
+        /// Copies the folder, templates and file type from a settings clone. Throws if the clone is
+        /// not a PicturePathVM.
         /// </summary>
         public Task ApplySettingsAsync(object clone)
         {
@@ -115,6 +115,7 @@ namespace DravaFen.Features.Stills
             BaseDirectory = settings.BaseDirectory;
             DirectoryTemplate = settings.DirectoryTemplate;
             FilenameTemplate = settings.FilenameTemplate;
+            FileType = settings.FileType;
 
             return Task.CompletedTask;
         }
