@@ -211,7 +211,7 @@ namespace DravaFen.Features.Grid
         [JsonIgnore]
         public RelayCommand SelectDirectoryCmd => selectDirectoryCmd ?? (selectDirectoryCmd = new RelayCommand(() =>
                                               {
-                                                  FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog();
+                                                  using FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog();
                                                   if (folderBrowserDialog.ShowDialog() == DialogResult.OK)
                                                   {
                                                       BaseDirectory = new DirectoryInfo(folderBrowserDialog.SelectedPath);
@@ -226,12 +226,13 @@ namespace DravaFen.Features.Grid
 
         public void ApplySettings()
         {
-            // Four separate passes each re-query the started cameras, so a camera starting or
-            // stopping between passes may get only some of the templates.
-            Parallel.ForEach(GetStartedRayfins(), r => r.SetStillDirectoryTemplate(StillDirectory));
-            Parallel.ForEach(GetStartedRayfins(), r => r.SetStillFilenameTemplate(StillFilename));
-            Parallel.ForEach(GetStartedRayfins(), r => r.SetRecordingFilenameTemplate(RecordingFilename));
-            Parallel.ForEach(GetStartedRayfins(), r => r.SetRecordingDirectoryTemplate(RecordingDirectory));
+            // The started cameras are read once, so each of them gets all four templates even when
+            // a camera starts or stops between the passes.
+            RayfinFileService[] started = GetStartedRayfins().ToArray();
+            Parallel.ForEach(started, r => r.SetStillDirectoryTemplate(StillDirectory));
+            Parallel.ForEach(started, r => r.SetStillFilenameTemplate(StillFilename));
+            Parallel.ForEach(started, r => r.SetRecordingFilenameTemplate(RecordingFilename));
+            Parallel.ForEach(started, r => r.SetRecordingDirectoryTemplate(RecordingDirectory));
 
             IsRefreshRequired = false;
         }
