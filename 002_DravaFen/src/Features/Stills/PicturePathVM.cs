@@ -97,7 +97,7 @@ namespace DravaFen.Features.Stills
         [JsonIgnore]
         public RelayCommand SelectDirectoryCmd => selectDirectoryCmd ??= new RelayCommand(() =>
                                                                     {
-                                                                        System.Windows.Forms.FolderBrowserDialog dialog = new();
+                                                                        using System.Windows.Forms.FolderBrowserDialog dialog = new();
                                                                         if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                                                                         {
                                                                             BaseDirectory = new DirectoryInfo(dialog.SelectedPath);
