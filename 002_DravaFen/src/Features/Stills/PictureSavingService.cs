@@ -55,19 +55,24 @@ public class PictureSavingService : IAsyncPictureSaver
 
     /// <summary>
     /// Reads the stream once to find the image format, whose lower-case name is used as the file
-    /// extension. The stream is closed after saving.
+    /// extension. The stream is closed after saving, also when the detection or the save throws.
     /// </summary>
     public async Task<FileInfo?> SavePictureAsync(Stream imageStream)
     {
-        ImageFile imageFile = await ImageFile.FromStreamAsync(imageStream);
+        try
+        {
+            ImageFile imageFile = await ImageFile.FromStreamAsync(imageStream);
 
-        string path = pathService.GetParsedPath(imageFile.Format.ToString().ToLower());
+            string path = pathService.GetParsedPath(imageFile.Format.ToString().ToLower());
 
-        FileInfo? file = await SavePictureAsync(imageStream, path);
+            FileInfo? file = await SavePictureAsync(imageStream, path);
 
-        imageStream.Close();
-
-        return file;
+            return file;
+        }
+        finally
+        {
+            imageStream.Close();
+        }
     }
 
     public async Task<FileInfo?> SavePictureAsync(Stream imageStream, string path)

@@ -96,9 +96,11 @@ public class PictureTakingVM : ObservableObject
             await Console.Out.WriteLineAsync(ex.Message);
             System.Diagnostics.EventLog.WriteEntry("PictureTakingVM:TakePictureAsync", ex.Message + "\n" + ex.InnerException?.Message);
             dialogService.Show("There was an error taking a picture, please try again. If it continues to fail, please reboot the camera.", "SoldeNia", MessageBoxButton.OK);
+            // A failed capture is not reported as saved either.
+            IsTakingPicture = false;
+            return;
         }
 
-        // Also raised after an exception, since the catch block does not return.
         InternalRayfinPictureSaved?.Invoke(this, EventArgs.Empty);
 
         IsTakingPicture = false;
@@ -148,11 +150,11 @@ public class PictureTakingVM : ObservableObject
 
         try
         {
-            Stream? imageStream = await pictureTaker.TakePictureAsync();
-            await pictureSaver.SavePictureAsync(imageStream, path);
+            using Stream? imageStream = await pictureTaker.TakePictureAsync();
+            FileInfo? pic = await pictureSaver.SavePictureAsync(imageStream, path);
 
-            // Raised even when the save returned null.
-            FramegrabTaken?.Invoke(this, path);
+            // As above, a null result throws here and so ends in the generic error dialog.
+            FramegrabTaken?.Invoke(this, pic!.FullName);
         }
         catch (Exception ex)
         {
