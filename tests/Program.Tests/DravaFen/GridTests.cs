@@ -120,13 +120,15 @@ public class GridTests
         await Eventually.True(() => Directory.GetFiles(folder, "*.jpg").Length == 2);
         Assert.Single(Directory.GetDirectories(root));
 
+        // A recording stops even after its folder setting is cleared.
+        paths.SetBaseDirectory(null);
         vm.StopCmd.Execute(null);
         await Eventually.True(() => !vm.IsRecording);
         Assert.All(recorders, r => Assert.False(r.IsRecording));
     }
 
     [Theory]
-    [InlineData(2, "x=-0.25 y=0", "x=0.25 y=0")]
+    [InlineData(2, "w=0.5 h=1 x=-0.25 y=0", "x=0.25 y=0")]
     [InlineData(4, "w=0.5 h=0.5 x=-0.25 y=0.25", "x=0.25 y=0.25", "x=-0.25 y=-0.25", "x=0.25 y=-0.25")]
     public void GridMixerTilesTheStartedPreviewsRowByRow(int count, params string[] tiles)
     {

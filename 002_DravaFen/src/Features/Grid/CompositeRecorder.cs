@@ -142,10 +142,10 @@ namespace DravaFen.Features.Grid {
             // recorders are stopped.
             RecordingState = RecordingStates.Starting;
 
-            foreach (SoldeNiaRecorder recorder in this.recorders.Where(r => r.IsRecording)) {
-                // Stops are fired without being awaited, so Stopped is reported before the
-                // recorders have finished.
-                _ = recorder.StopAsync();
+            // Each stop is awaited, so Stopped is reported once the recorders have finished. A
+            // recorder that stopped on its own gets its splitting and templating back too.
+            foreach (SoldeNiaRecorder recorder in this.recorders) {
+                await recorder.StopAsync();
                 recorder.EnableSplitting();
                 recorder.EnableTemplating();
             }
