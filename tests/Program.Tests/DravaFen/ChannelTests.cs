@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using DravaFen.Features.Channels;
 using DravaFen.Features.Clients;
@@ -42,5 +43,35 @@ public class ChannelTests
         await service.StopAllAsync();
         Assert.False(ethernet.IsStarted);
         Assert.Equal(InputTypes.None, service.GetChannel(0).SelectedType);
+    }
+
+    static ChannelService Service(SoldeNiaFileClass[] ethernet, PresentationInputVM[] presentations, RayfinService[] cameras) =>
+        new(Array.ConvertAll(ethernet, _ => new LiveSourceVM()), ethernet, Array.Empty<CaptureSourceVM>(), presentations, new InlineDispatcher(),
+            Array.ConvertAll(ethernet, _ => new SoldeNiaMultiStreamingVM { SelectedStreamer = new SRTStreamer(new MWriterClass()) }), Array.ConvertAll(ethernet, _ => new NetworkStatsService()),
+            new PresentationSourcesService(), new OnvifCameraService(), new ProgressService(), null, ethernet.Length, Array.ConvertAll(ethernet, _ => new ChannelNameVM(1)), cameras);
+
+    [Fact]
+    public async Task AChannelWithNoCameraOrPresentationInputReadsBackAndStops()
+    {
+        var ethernet = new SoldeNiaFileClass();
+        var service = Service(new[] { ethernet }, new PresentationInputVM[] { null }, new RayfinService[] { null });
+        Assert.Equal(InputTypes.None, service.GetChannel(0).SelectedType);
+
+        await ethernet.StartAsync("rtsp://127.0.0.5:554/live");
+        await service.StopAllAsync();
+        Assert.False(ethernet.IsStarted);
+    }
+
+    [Fact]
+    public async Task AProfileStopsTheInputsOfItsOwnChannelOnly()
+    {
+        // The second channel's presentation input has the lower Id.
+        var presentations = new[] { new PresentationInputVM { Id = 2 }, new PresentationInputVM { Id = 1, Channel = new(0) } };
+        var cameras = new[] { 1, 2 }.Select(i => new RayfinService(new RayfinRTSPInputVM(i), null, new RayfinIPService(), null, null, null, null, null)).ToArray();
+        var service = Service(new[] { new SoldeNiaFileClass(), new SoldeNiaFileClass() }, presentations, cameras);
+        await presentations[1].StartAsync();
+
+        await service.ExecuteChannelAsync(0, new Channel(0) { Name = "Bow", SelectedType = InputTypes.None, Output = new() });
+        Assert.True(presentations[1].IsStarted);
     }
 }

@@ -105,10 +105,7 @@ public class ChannelService
 
             var livesource = livesources[index];
             var ethernetSource = ethernetSources[index];
-            // Presentation inputs are indexed after sorting by Id, so index 0 is the lowest Id.
-            // StopAsync indexes cloudSources without sorting, so the two pick the same source only
-            // if the array is already in Id order.
-            var cloudSource = cloudSources.OrderBy(s => s.Id).ToArray()[index];
+            var cloudSource = cloudSources[index];
             // An empty captureSources array means this build has no capture inputs, so a null
             // capture source is passed on and ignored by the stop routine.
             var captureSource = captureSources.Any() ? captureSources[index] : null;
@@ -567,7 +564,7 @@ public class ChannelService
 
     private RayfinInputState CreateRayfinInputState(int index)
     {
-        if (!SKUService.ShowRayfin)
+        if (!SKUService.ShowRayfin || rayfinServices[index] == null)
         {
             return null;
         }
@@ -743,12 +740,16 @@ public class ChannelService
 
         // The handler is removed only after every source has stopped. Removing it earlier could
         // leave the await above with nobody left to complete it.
-        livesource.IsStartedChanged -= handler;
-        ethernetSource.IsStartedChanged -= handler;
+        if (livesource is not null)
+            livesource.IsStartedChanged -= handler;
+        if (ethernetSource is not null)
+            ethernetSource.IsStartedChanged -= handler;
         if (captureSource is not null)
             captureSource.IsStartedChanged -= handler;
-        cloudSource.IsStartedChanged -= handler;
-        rayfinSource.IsStartedChanged -= handler;
+        if (cloudSource is not null)
+            cloudSource.IsStartedChanged -= handler;
+        if (rayfinSource is not null)
+            rayfinSource.IsStartedChanged -= handler;
     }
 
     private InputTypes GetInputType(int index, bool isIpCam)
@@ -792,7 +793,7 @@ public class ChannelService
         {
             return InputTypes.PresentationInput;
         }
-        if (rayfinServices[index].RayfinInput.IsStarted == true)
+        if (rayfinServices[index]?.RayfinInput.IsStarted == true)
         {
             return InputTypes.Rayfin;
         }
