@@ -112,6 +112,13 @@ public class EdgeTests
         Assert.Equal(("Bow camera", 2, "127.0.0.1", 44301, true), (channel.Name, channel.Index, channel.Address, channel.Port, channel.IsStreaming));
         Assert.Equal((output.Room, output.Key), (channel.Room, channel.Key));
 
+        // The edge server given by its host name: the channel is at that name.
+        var byName = new EdgeSourcesService(new ObservableCollection<EdgeSource>(), Array.Empty<(EdgeWebRTCOutputVM, Func<string>)>(), new InlineDispatcher());
+        await byName.ConnectAsync(server.Replace("127.0.0.1", "localhost"), false);
+        var named = byName.EdgeSources.Single(s => s.Identity.ConnectionId == source.Identity.ConnectionId);
+        Assert.Equal("localhost", Assert.Single(named.Channels).Address);
+        await byName.DisconnectAsync();
+
         await viewer.DisconnectAsync();
         await publisher.DisconnectAsync();
         Assert.False(viewer.IsConnected);

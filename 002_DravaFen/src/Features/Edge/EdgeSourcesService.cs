@@ -80,8 +80,8 @@ namespace DravaFen.Features.Edge
 
 		public async Task ConnectAsync(string address, bool autoReconnect = true)
 		{
-			// Kept so RefreshAsync can turn a "host:port" address into the IP each channel is
-			// rewritten to.
+			// Kept so RefreshAsync can turn a "host:port" address into the IP or host name each
+			// channel is rewritten to.
 			edgeServerAddress = address;
 
 			var connectionBuilder = new HubConnectionBuilder()
@@ -173,10 +173,10 @@ namespace DravaFen.Features.Edge
 				{
 					if (!IPAddress.TryParse(edgeServerAddress, out var address))
 					{
-						IPAddress.TryParse(edgeServerAddress[..edgeServerAddress.IndexOf(':')], out address);
+						IPAddress.TryParse(edgeServerAddress.Split(':')[0], out address);
 					}
 
-					var mc = c with { Address = address.ToString() };
+					var mc = c with { Address = address?.ToString() ?? edgeServerAddress.Split(':')[0] };
 					madelist.Add(mc);
 				}
 
