@@ -24,4 +24,20 @@ public class RemoteAudioTests
         source.FormatAudioGet(eMFormatType.M_FORMAT_TYPE_NATIVE, out M_AUD_PROPS format, out _, out _);
         Assert.Equal((2, 16, 48000), (format.nChannels, format.nBitsPerSample, format.nSamplesPerSec));
     }
+
+    [Fact]
+    public void ASourceThatDisconnectsIsNoLongerStartedUntilItConnectsAgain()
+    {
+        SoldeNiaFileClass source = new();
+        RemoteAudioInputService service = new(source);
+        service.Start("udp://127.0.0.1:55555");
+        int changes = 0;
+        service.IsStartedChanged += (_, _) => changes++;
+
+        source.ObjectClose();
+        Assert.False(service.IsStarted);
+        source.FilePlayStart();
+        Assert.True(service.IsStarted);
+        Assert.Equal(2, changes);
+    }
 }

@@ -80,6 +80,7 @@ namespace DravaFen.Features.AudioInput
         /// </summary>
         private void MFileClass_Connected(object sender, EventArgs e)
         {
+            IsStarted = true;
             timer.Start();
             // The seconds-level timestamp gives each connection its own file; two connects within
             // one second would get the same name.
@@ -130,6 +131,7 @@ namespace DravaFen.Features.AudioInput
         {
             timer.Stop();
             audioWriter.ObjectClose();
+            IsStarted = false;
         }
 
         private void Timer_Elapsed(object sender, ElapsedEventArgs e)
