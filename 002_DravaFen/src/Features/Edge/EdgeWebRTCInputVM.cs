@@ -196,7 +196,7 @@ namespace DravaFen.Features.Edge
 		/// <summary>
 		/// Restores a saved input only if it was running when saved. The 5 s wait allows the edge
 		/// sources to arrive first; the source is matched by ConnectionId, and the run stops if
-		/// that peer is no longer present.
+		/// that peer or its saved channel is no longer present.
 		/// </summary>
 		public async Task ApplySettingsAsync(object clone)
 		{
@@ -223,6 +223,12 @@ namespace DravaFen.Features.Edge
 
 				SelectedSource = sourceRepo.First(s => s.Identity.ConnectionId == edge.SelectedSource.Identity.ConnectionId);
 				SelectedChannel = GetSelectedChannel(edge.SelectedChannelIndex);
+
+				if (SelectedChannel is null)
+				{
+					return;
+				}
+
 				await StartAsync();
 			});
 		}
