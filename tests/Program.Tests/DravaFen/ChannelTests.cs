@@ -43,6 +43,10 @@ public class ChannelTests
         await service.StopAllAsync();
         Assert.False(ethernet.IsStarted);
         Assert.Equal(InputTypes.None, service.GetChannel(0).SelectedType);
+
+        // The transport alone, as a profile with no advanced options starts it.
+        await ethernet.StartAsync("rtsp://127.0.0.5:554/live", "rtsp_transport=udp");
+        Assert.Equal(address with { Protocol = CommunicationProtocols.UDP, Advanced = string.Empty, IsInitialized = true }, service.GetChannel(0).RTSPAddressState);
     }
 
     static ChannelService Service(SoldeNiaFileClass[] ethernet, PresentationInputVM[] presentations, RayfinService[] cameras) =>

@@ -607,7 +607,7 @@ public class ChannelService
         // channel.Parameters is, theoretically, the advanced portion of the RTSP Address state..
         // attempt to get the protocol, and the parameters.
         // we may instead have generated that parameter string already.
-        var rtspMatch = Regex.Match(ethernetSources[index].Parameters, "(?:rtsp_transport=(\\w\\w\\w))?(.+)");
+        var rtspMatch = Regex.Match(ethernetSources[index].Parameters, "(?:rtsp_transport=(\\w\\w\\w))?(.*)");
         if (rtspMatch.Success)
         {
             rtspAddressState.Protocol = GetRtspProtocol(rtspMatch);
