@@ -300,8 +300,15 @@ public sealed partial class ChannelsViewModel : ObservableObject
 
         foreach (PreviewItem channel in Channels)
         {
-            // Responses are discarded, so a failed post for one channel does not stop the others.
-            _ = await startClient.PostAsync("send_msg", new StringContent(channel.Id.ToString()));
+            // Responses and failures are passed over, so a failed post for one channel does not
+            // stop the others, nor the closing.
+            try
+            {
+                _ = await startClient.PostAsync("send_msg", new StringContent(channel.Id.ToString()));
+            }
+            catch (Exception)
+            {
+            }
         }
     }
 }

@@ -1,6 +1,9 @@
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.Extensions.Logging;
 using SoldeNiaTools.SoldeNiaLive.ViewModels;
 using Xunit;
 
@@ -42,6 +45,25 @@ public class ChannelsTests : IClassFixture<DvrHostFixture>
         views.Channels.CloseAllChannelsCmd.Execute(null);
         await Eventually.True(() => views.Channels.Channels.Count == 0);
         Assert.All(previews, p => Assert.False(p.IsStarted));
+    }
+
+    [Fact]
+    public async Task CloseAllClosesTheChannelsWhileTheCaptureServerIsUnreachable()
+    {
+        var views = new ViewsGraph();
+        await views.Channels.RefreshChannelsAsync(true);
+        // Another address, whose recorders answer that none records and whose capture server is down.
+        var builder = WebApplication.CreateSlimBuilder();
+        builder.WebHost.UseUrls("http://127.0.0.12:8080");
+        builder.Logging.ClearProviders();
+        await using WebApplication recorders = builder.Build();
+        recorders.MapGet("/MarantzDM/Recording/GetState", () => "{}");
+        await recorders.StartAsync();
+        views.IPService.IPAddress = "127.0.0.12";
+
+        views.Channels.CloseAllChannelsCmd.Execute(null);
+
+        await Eventually.True(() => views.Channels.Channels.Count == 0);
     }
 }
 
