@@ -81,7 +81,7 @@ public sealed partial class InspectionsViewModel : ObservableObject
 
 	private async void RemoveProject(DirectoryNode project)
 	{
-		HttpClient httpClient = new HttpClient
+		using HttpClient httpClient = new HttpClient
 		{
 			BaseAddress = new Uri("http://" + m_Project.IPAddress + ":443/api/")
 		};
@@ -108,7 +108,7 @@ public sealed partial class InspectionsViewModel : ObservableObject
 			return;
 		}
 		LoadingInspections = true;
-		HttpClient client = new HttpClient
+		using HttpClient client = new HttpClient
 		{
 			BaseAddress = new Uri("http://" + m_Project.IPAddress + ":443/api/")
 		};
@@ -129,6 +129,7 @@ public sealed partial class InspectionsViewModel : ObservableObject
 					LoadingInspectionsFailed = true;
 					return;
 				}
+				LoadingInspectionsFailed = false;
 				// Keeps the first five paths in the service's order; for example, 8 returned paths
 				// give 5 nodes.
 				RecentInspections.AddRange(enumerable.Select((string x) => new DirectoryInfo(x)).Select((DirectoryInfo x) => new DirectoryNode(x)).Take(5));

@@ -36,6 +36,21 @@ public class InspectionTests : IClassFixture<DvrHostFixture>
     }
 
     [Fact]
+    public async Task ALoadAfterAFailedOneClearsTheFailure()
+    {
+        var views = new ViewsGraph("127.0.0.13");
+        views.Connection.IsConnected = true;
+        await Eventually.True(() => views.RecentInspections.LoadingInspectionsFailed);
+
+        views.IPService.IPAddress = "127.0.0.1";
+        views.Connection.IsConnected = false;
+        views.Connection.IsConnected = true;
+
+        await Eventually.True(() => views.RecentInspections.RecentInspections.Count > 0);
+        Assert.False(views.RecentInspections.LoadingInspectionsFailed);
+    }
+
+    [Fact]
     public async Task TheServerIsToldOfTheInspectionFolder()
     {
         var views = new ViewsGraph();
