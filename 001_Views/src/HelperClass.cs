@@ -43,7 +43,7 @@ public sealed partial class ServerNotifier
     {
         // The address is built from IPAddress on every call, so a changed setting applies to the
         // next report.
-        var client = new HttpClient()
+        using var client = new HttpClient()
         {
             BaseAddress = new Uri("http://" + _machine.IPAddress + ":8088/")
         };
@@ -67,7 +67,7 @@ public sealed partial class ServerNotifier
 
     public async Task ReportDictionary(Dictionary<string, string> values)
     {
-        var client = new HttpClient()
+        using var client = new HttpClient()
         {
             BaseAddress = new Uri("http://" + _machine.IPAddress + ":8088/")
         };
@@ -94,7 +94,7 @@ public sealed partial class ServerNotifier
         if (item == null)
             return;
 
-        var client = new HttpClient()
+        using var client = new HttpClient()
         {
             BaseAddress = new Uri("http://" + _machine.IPAddress + ":8088/")
         };

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.NetworkInformation;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using SoldeNiaTools.Enums;
@@ -50,11 +51,15 @@ public class InspectionTests : IClassFixture<DvrHostFixture>
         Assert.False(views.RecentInspections.LoadingInspectionsFailed);
     }
 
+    private static int OpenToReports() => IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections()
+        .Count(c => c.RemoteEndPoint.Port == 8088 && c.State == TcpState.Established);
+
     [Fact]
     public async Task TheServerIsToldOfTheInspectionFolder()
     {
         var views = new ViewsGraph();
         DirectoryNode dive = DirectoryNode.ofUri(Path.Combine(host.Root, "inspections", "dive-02"));
+        int open = OpenToReports();
 
         await views.Notifier.ReportWithName(dive);
         await views.Notifier.ReportDictionary(new() { ["Diver"] = "A. Diver" });
@@ -64,6 +69,7 @@ public class InspectionTests : IClassFixture<DvrHostFixture>
         Assert.Equal("dive-02", Kept("setDictionary")["ConnectionState"]);
         Assert.Equal("A. Diver", Kept("unreadable-endpoint-2")["Diver"]);
         Assert.Equal("dive-02", Kept("unreadable-endpoint-3")["ConnectionState"]);
+        Assert.Equal(open, OpenToReports());
     }
 
     [Fact]
