@@ -110,11 +110,11 @@ public sealed partial class InspectionViewModel : ObservableObject
     ~InspectionViewModel()
     {
         // Runs on the finalizer thread, so the request is started but never awaited; the client is
-        // disposed as soon as the call returns.
-        using var _client = new HttpClient();
+        // disposed once the request ends.
+        var _client = new HttpClient();
         _client.BaseAddress = new Uri(FrameGuard.kl(-249783994) + addressSettings.IPAddress + FrameGuard.kl(-249783744));
         _client.Timeout = TimeSpan.FromSeconds(5);
-        _client.GetAsync(FrameGuard.kl(-249785418));
+        _client.GetAsync(FrameGuard.kl(-249785418)).ContinueWith(_ => _client.Dispose());
     }
 
     #region Properties
@@ -235,12 +235,12 @@ public sealed partial class InspectionViewModel : ObservableObject
     }
 
     /// <summary>
-    /// This client is neither disposed nor given a timeout, unlike the other clients in this class,
-    /// so it uses the HttpClient default of 100 seconds.
+    /// This client is not given a timeout, unlike the other clients in this class, so it uses the
+    /// HttpClient default of 100 seconds.
     /// </summary>
     private async Task LoadConfigurationAsync()
     {
-        var _client = new HttpClient();
+        using var _client = new HttpClient();
         _client.BaseAddress = new Uri(FrameGuard.kl(-249783994) + addressSettings.IPAddress + FrameGuard.kl(-249783744));
 
         Dictionary<string, string> _configuration;
