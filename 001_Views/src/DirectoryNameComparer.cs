@@ -1,5 +1,6 @@
 #nullable enable annotations
 
+using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using Views;
@@ -19,6 +20,6 @@ public sealed class DirectoryNameComparer : IEqualityComparer<DirectoryNodeViewM
 
 	public int GetHashCode([DisallowNull] DirectoryNodeViewModel a)
 	{
-		return ((object)a).GetHashCode();
+		return HashCode.Combine(a.Directory.Name);
 	}
 }
