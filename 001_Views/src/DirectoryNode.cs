@@ -38,7 +38,7 @@ public sealed partial class DirectoryNode : ObservableObject
         set => mIsExpanded = value;
     }
 
-    public string Name { get => mName; set => mName = value; }
+    public string Name { get => mName; set => Set(ref mName, value); }
 
     public DirectoryNode? Parent
     {

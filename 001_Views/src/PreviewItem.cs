@@ -21,9 +21,5 @@ public sealed partial class PreviewItem : ObservableObject
     public int Id { get => _Id; set => Set(ref _Id, value); }
     public bool IsRecording { get => _IsRecording; set => Set(ref _IsRecording, value); }
     public string Name { get => _Name; set => Set(ref _Name, value); }
-    /// <summary>
-    /// Unlike the other properties, this raises no change notification, so bound views keep showing
-    /// the previous preview.
-    /// </summary>
-    public PreviewVM PreviewVM { get => _PreviewVM; set => _PreviewVM = value; }
+    public PreviewVM PreviewVM { get => _PreviewVM; set => Set(ref _PreviewVM, value); }
 }
