@@ -151,13 +151,12 @@ public sealed partial class ConnectionViewModel : ObservableObject
         }
         if (await SendPingLocalAsync())
         {
-            this._connectionCount = 0;
+            System.Threading.Interlocked.Exchange(ref this._connectionCount, 0);
             this.IsConnected = new bool?(true);
         }
         else
         {
-            this._connectionCount++;
-            if (this._connectionCount > 3)
+            if (System.Threading.Interlocked.Increment(ref this._connectionCount) > 3)
             {
                 this.IsConnected = new bool?(false);
             }

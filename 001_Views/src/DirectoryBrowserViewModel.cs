@@ -232,8 +232,8 @@ public sealed partial class DirectoryBrowserViewModel : ObservableObject {
     #endregion SelectedDirectoryContentCount Property + OnPropertyChanged
 
     /// <summary>
-    /// IsRefreshing and IsInitialized are set on every path except an early return on a null home
-    /// body, which sets only IsInitialized through the dispatcher.
+    /// IsRefreshing and IsInitialized are set on every path; an early return on a null home body
+    /// sets IsInitialized through the dispatcher.
     /// </summary>
     private async Task InitializeAsync() {
         IsRefreshing = true;
@@ -265,6 +265,7 @@ public sealed partial class DirectoryBrowserViewModel : ObservableObject {
                 Dictionary<string, IEnumerable<string>?>? home = await responseMessage.Content.ReadFromJsonAsync<Dictionary<string, IEnumerable<string>?>?>();
 
                 if (home is null) {
+                    IsRefreshing = false;
                     m_dispatcher.Invoke(() => IsInitialized = true);
 
                     return;
