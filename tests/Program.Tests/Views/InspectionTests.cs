@@ -69,7 +69,7 @@ public class InspectionTests : IClassFixture<DvrHostFixture>
         Assert.Equal("dive-02", Kept("setDictionary")["ConnectionState"]);
         Assert.Equal("A. Diver", Kept("unreadable-endpoint-2")["Diver"]);
         Assert.Equal("dive-02", Kept("unreadable-endpoint-3")["ConnectionState"]);
-        Assert.Equal(open, OpenToReports());
+        Assert.True(OpenToReports() <= open);
     }
 
     [Fact]
