@@ -80,7 +80,7 @@ public sealed partial class ChannelsViewModel
 
     private void RecordingService_PropertyChanged(object sender, PropertyChangedEventArgs e)
     {
-        if (e.PropertyName == nameof(RecordingViewModel2.IsRecording))
+        if (e.PropertyName == nameof(RecordingService.IsRecording))
         {
             bool isRecording = recordingService.IsRecording;
             dispatcher.Invoke(() =>

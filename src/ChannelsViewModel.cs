@@ -26,7 +26,7 @@ public sealed partial class ChannelsViewModel : ObservableObject
 
     private readonly NotificationHost notificationHost;
 
-    private readonly RecordingViewModel2 recordingService;
+    private readonly RecordingService recordingService;
 
     private RelayCommand closeAllChannelsCmd;
 
@@ -54,7 +54,7 @@ public sealed partial class ChannelsViewModel : ObservableObject
 
     public bool IsLoading { get => isLoading; set => Set(nameof(IsLoading), ref isLoading, value); }
 
-    public RecordingViewModel2 RecordingService => recordingService;
+    public RecordingService RecordingService => recordingService;
 
     public RelayCommand StartClipCmd => startClipCmd ??= new RelayCommand(StartClip);
 
@@ -71,22 +71,22 @@ public sealed partial class ChannelsViewModel : ObservableObject
 
     #region Constructors
 
-    public ChannelsViewModel(AddressSettings addressSettings, IDispatcher dispatcher, RecordingViewModel2 recordingManager, ServerStatusChecker serverStatusChecker, NotificationHost errorLogger)
+    public ChannelsViewModel(AddressSettings addressSettings, IDispatcher dispatcher, RecordingService recordingService, ServerStatusChecker serverStatusChecker, NotificationHost notificationHost)
     {
         if (dispatcher == null)
         {
             throw new ArgumentNullException(nameof(dispatcher));
         }
 
-        this.recordingService = recordingManager;
+        this.recordingService = recordingService;
         this.serverStatusChecker = serverStatusChecker;
-        this.notificationHost = errorLogger;
+        this.notificationHost = notificationHost;
         this.addressSettings = addressSettings;
 
         this.dispatcher = dispatcher;
 
-        recordingManager.PropertyChanged += RecordingService_PropertyChanged;
-        recordingManager.RecordingStateUpdated += RecordingService_RecordingStateUpdated;
+        recordingService.PropertyChanged += RecordingService_PropertyChanged;
+        recordingService.RecordingStateUpdated += RecordingService_RecordingStateUpdated;
     }
     #endregion Constructors
 

@@ -13,11 +13,11 @@ using System.Threading.Tasks;
 using Views;
 
 public sealed partial class DirectoryBrowserViewModel : ObservableObject {
-    private readonly AddressSettings m_connection;
+    private readonly AddressSettings m_addressSettings;
     private readonly IDispatcher m_dispatcher;
 
-    public DirectoryBrowserViewModel(AddressSettings connection, IDispatcher dispatcher) {
-        m_connection = connection;
+    public DirectoryBrowserViewModel(AddressSettings addressSettings, IDispatcher dispatcher) {
+        m_addressSettings = addressSettings;
         m_dispatcher = dispatcher;
     }
 
@@ -59,7 +59,7 @@ public sealed partial class DirectoryBrowserViewModel : ObservableObject {
                 return null;
             } else {
                 using (HttpClient client = new HttpClient() {
-                    BaseAddress = new Uri($"http://{m_connection.IPAddress}:8080/")
+                    BaseAddress = new Uri($"http://{m_addressSettings.IPAddress}:8080/")
                 }) {
                     string? json = JsonConvert.SerializeObject(new Dictionary<string, string?>() {
                         {
@@ -239,7 +239,7 @@ public sealed partial class DirectoryBrowserViewModel : ObservableObject {
         IsRefreshing = true;
 
         using HttpClient client = new HttpClient() {
-            BaseAddress = new Uri($"http://{m_connection.IPAddress}:8080/")
+            BaseAddress = new Uri($"http://{m_addressSettings.IPAddress}:8080/")
         };
 
         m_dispatcher.Invoke(BeginInitialize);
@@ -307,7 +307,7 @@ public sealed partial class DirectoryBrowserViewModel : ObservableObject {
         }
 
         using HttpClient client = new HttpClient() {
-            BaseAddress = new Uri($"http://{m_connection.IPAddress}:8080/"),
+            BaseAddress = new Uri($"http://{m_addressSettings.IPAddress}:8080/"),
             Timeout = TimeSpan.FromSeconds(5)
         };
 
@@ -385,7 +385,7 @@ public sealed partial class DirectoryBrowserViewModel : ObservableObject {
         m_dispatcher.Invoke(SetRefreshingState);
 
         using HttpClient client = new HttpClient() {
-            BaseAddress = new Uri($"http://{m_connection.IPAddress}:8080/")
+            BaseAddress = new Uri($"http://{m_addressSettings.IPAddress}:8080/")
         };
 
         try {

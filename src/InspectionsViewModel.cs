@@ -14,9 +14,9 @@ using SoldeNia.Standard.Extensions;
 
 public sealed partial class InspectionsViewModel : ObservableObject
 {
-	private readonly ConnectionViewModel m_Executable;
+	private readonly ConnectionViewModel m_Connection;
 
-	private readonly AddressSettings m_Project;
+	private readonly AddressSettings m_AddressSettings;
 
 	private bool m_LoadingInspections;
 
@@ -26,12 +26,12 @@ public sealed partial class InspectionsViewModel : ObservableObject
 
 	private ObservableCollection<DirectoryNode> m_RecentInspections = new();
 
-	public InspectionsViewModel(ConnectionViewModel executable, AddressSettings project)
+	public InspectionsViewModel(ConnectionViewModel connection, AddressSettings addressSettings)
 	{
-		m_Executable = executable;
-		m_Project = project;
+		m_Connection = connection;
+		m_AddressSettings = addressSettings;
 		this.NotifyWhenCollectionChanges<DirectoryNode>("RecentInspections");
-		executable.IsConnectedChanged += InspectionsVM_OnIsConnectedChanged;
+		connection.IsConnectedChanged += InspectionsVM_OnIsConnectedChanged;
 	}
 
 	public bool LoadingInspections
@@ -83,7 +83,7 @@ public sealed partial class InspectionsViewModel : ObservableObject
 	{
 		using HttpClient httpClient = new HttpClient
 		{
-			BaseAddress = new Uri("http://" + m_Project.IPAddress + ":443/api/")
+			BaseAddress = new Uri("http://" + m_AddressSettings.IPAddress + ":443/api/")
 		};
 		try
 		{
@@ -100,7 +100,7 @@ public sealed partial class InspectionsViewModel : ObservableObject
 
 	private async Task LoadInspectionList()
 	{
-		bool? isConnected = m_Executable.IsConnected;
+		bool? isConnected = m_Connection.IsConnected;
 		// A null IsConnected counts as disconnected. Nothing loads and both flags keep their
 		// values.
 		if (!(isConnected.GetValueOrDefault() == true && isConnected.HasValue))
@@ -110,7 +110,7 @@ public sealed partial class InspectionsViewModel : ObservableObject
 		LoadingInspections = true;
 		using HttpClient client = new HttpClient
 		{
-			BaseAddress = new Uri("http://" + m_Project.IPAddress + ":443/api/")
+			BaseAddress = new Uri("http://" + m_AddressSettings.IPAddress + ":443/api/")
 		};
 		try
 		{

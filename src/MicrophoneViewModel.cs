@@ -21,7 +21,7 @@ public sealed partial class MicrophoneViewModel : ObservableObject
     /// Holds the recording device address; every HTTP call builds its base URI from IPAddress on
     /// port 8080.
     /// </summary>
-    private readonly AddressSettings _dm;
+    private readonly AddressSettings _addressSettings;
     private double _audioLevel;
     private bool? _isAudioConnected;
     private bool _isMuted;
@@ -40,13 +40,13 @@ public sealed partial class MicrophoneViewModel : ObservableObject
     private readonly MPLATFORMLib.MWriterClass MWriterImpl = new();
     private readonly ObservableCollection<string> _micInputs = new();
 
-    public MicrophoneViewModel(AddressSettings dm)
+    public MicrophoneViewModel(AddressSettings addressSettings)
     {
         MLiveImpl.DeviceSet("LIVE", "DEVICE", string.Empty);
         MLiveImpl.ObjectStart(null);
         _micInputs.AddRange(CoreAudio());
 
-        _dm = dm;
+        _addressSettings = addressSettings;
 
         // Fires every 100 ms once started; each tick reads the live input's level.
         _timer = new Timer(100);
@@ -120,7 +120,7 @@ public sealed partial class MicrophoneViewModel : ObservableObject
 
         using var client = new HttpClient
         {
-            BaseAddress = new Uri($"http://{_dm.IPAddress}:{8080}")
+            BaseAddress = new Uri($"http://{_addressSettings.IPAddress}:8080")
         };
 
         // A fresh free UDP port in 30000–65000 is picked on every call, so the writer name changes

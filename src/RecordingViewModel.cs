@@ -17,13 +17,13 @@ public sealed class RecordingViewModel : ObservableObject
 {
     private readonly AddressSettings addressSettings;
     private readonly IDispatcher dispatcher;
-    private readonly RecordingViewModel2 recordingService;
+    private readonly RecordingService recordingService;
     private readonly IDialogService dialogService;
     private readonly NotificationHost notificationHost;
     private RelayCommand startRecordingCmd;
     private RelayCommand stopRecordingCmd;
 
-    public RecordingViewModel(AddressSettings addressSettings, IDispatcher dispatcher, RecordingViewModel2 recordingService, IDialogService dialogService, NotificationHost notificationHost)
+    public RecordingViewModel(AddressSettings addressSettings, IDispatcher dispatcher, RecordingService recordingService, IDialogService dialogService, NotificationHost notificationHost)
     {
         this.addressSettings = addressSettings;
         this.dispatcher = dispatcher;
@@ -35,7 +35,7 @@ public sealed class RecordingViewModel : ObservableObject
 
     public ObservableCollection<string> Events { get; } = new();
 
-    public RecordingViewModel2 RecordingService => recordingService;
+    public RecordingService RecordingService => recordingService;
 
     public RelayCommand StartRecordingCmd => startRecordingCmd ??= new RelayCommand(async () => await qy());
 

@@ -6,11 +6,11 @@ using System.Threading.Tasks;
 
 public sealed partial class ServerStatusChecker : ObservableObject
 {
-    private readonly AddressSettings SCdatastore;
+    private readonly AddressSettings addressSettings;
 
-    public ServerStatusChecker(AddressSettings a)
+    public ServerStatusChecker(AddressSettings addressSettings)
     {
-        SCdatastore = a;
+        this.addressSettings = addressSettings;
     }
 
     /// <summary>
@@ -21,7 +21,7 @@ public sealed partial class ServerStatusChecker : ObservableObject
     {
         using HttpClient Client = new()
         {
-            BaseAddress = new Uri("http://" + this.SCdatastore.IPAddress + ":56800/")
+            BaseAddress = new Uri("http://" + this.addressSettings.IPAddress + ":56800/")
         };
         try
         {

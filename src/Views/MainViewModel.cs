@@ -21,7 +21,7 @@ namespace Views
         private readonly InspectionViewModel inspectionVM;
         private readonly AddressSettings ipService = new AddressSettings();
         private readonly InspectionsViewModel recentInspectionService;
-        private readonly RecordingViewModel2 recordingService;
+        private readonly RecordingService recordingService;
         private readonly SnackbarServiceHolder snackbarVM;
         private readonly ChannelsViewModel videosVM;
 
@@ -42,7 +42,7 @@ namespace Views
             // Construction order matters: each service here takes the ones created before it, so
             // moving a line above its dependencies passes a null reference.
             this.dvrConnectionService = new ConnectionViewModel(this.IPService, this.InspectionTransitioner);
-            this.recordingService = new RecordingViewModel2(this.IPService, this.DVRConnectionService);
+            this.recordingService = new RecordingService(this.IPService, this.DVRConnectionService);
             this.recentInspectionService = new InspectionsViewModel(this.DVRConnectionService, this.IPService);
             this.inspectionDirectoryService = new ServerNotifier(this.IPService);
             // One notification host is shared by the snackbar, the events view model and the
@@ -173,7 +173,7 @@ namespace Views
             }
         }
 
-        public RecordingViewModel2 RecordingService
+        public RecordingService RecordingService
         {
             get
             {

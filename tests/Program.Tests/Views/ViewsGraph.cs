@@ -13,7 +13,7 @@ public sealed class ViewsGraph
     {
         IPService.IPAddress = address;
         Connection = new ConnectionViewModel(IPService, Transitioner);
-        Recording = new RecordingViewModel2(IPService, Connection);
+        Recording = new RecordingService(IPService, Connection);
         RecentInspections = new InspectionsViewModel(Connection, IPService);
         Notifier = new ServerNotifier(IPService);
         Events = new RecordingViewModel(IPService, Dispatcher, Recording, null, Notices);
@@ -31,7 +31,7 @@ public sealed class ViewsGraph
     public NotificationHost Notices { get; } = new();
     public AudioTransitionerService Transitioner { get; } = new();
     public ConnectionViewModel Connection { get; }
-    public RecordingViewModel2 Recording { get; }
+    public RecordingService Recording { get; }
     public InspectionsViewModel RecentInspections { get; }
     public ServerNotifier Notifier { get; }
     public RecordingViewModel Events { get; }

@@ -12,10 +12,10 @@ using System.Net.Http.Json;
 using System.Threading.Tasks;
 using System.Timers;
 
-public sealed partial class RecordingViewModel2 : ObservableObject
+public sealed partial class RecordingService : ObservableObject
 {
-    private readonly ConnectionViewModel _elec;
-    private readonly AddressSettings _dm;
+    private readonly ConnectionViewModel _connection;
+    private readonly AddressSettings _addressSettings;
     /// <summary>
     /// Raised with the shared dictionary itself, so handlers see later updates to it.
     /// </summary>
@@ -42,10 +42,10 @@ public sealed partial class RecordingViewModel2 : ObservableObject
     /// <summary>
     /// Both dependencies are required; null for either throws immediately.
     /// </summary>
-    public RecordingViewModel2(AddressSettings dm, ConnectionViewModel elec)
+    public RecordingService(AddressSettings addressSettings, ConnectionViewModel connection)
     {
-        _elec = elec ?? throw new ArgumentNullException(nameof(elec));
-        _dm = dm ?? throw new ArgumentNullException(nameof(dm));
+        _connection = connection ?? throw new ArgumentNullException(nameof(connection));
+        _addressSettings = addressSettings ?? throw new ArgumentNullException(nameof(addressSettings));
         _stateTimer.Elapsed += _stateTimer_Elapsed;
     }
 
@@ -91,14 +91,14 @@ public sealed partial class RecordingViewModel2 : ObservableObject
     private async void _stateTimer_Elapsed(object? sender, ElapsedEventArgs e)
     {
         // Skips polling while the connection is not confirmed; null counts as not connected.
-        if (_elec.IsConnected != true)
+        if (_connection.IsConnected != true)
         {
             return;
         }
 
         using var client = new HttpClient
         {
-            BaseAddress = new($"http://{_dm.IPAddress}:{8080}"),
+            BaseAddress = new($"http://{_addressSettings.IPAddress}:8080"),
             Timeout = TimeSpan.FromSeconds(2)
         };
         var isTimedOut = false;
@@ -160,7 +160,7 @@ public sealed partial class RecordingViewModel2 : ObservableObject
         if(isTimedOut)
         {
             RecordingState = RecordingStates.Idle;
-            await _elec.ConnectAsync();
+            await _connection.ConnectAsync();
         }
     }
 
@@ -171,7 +171,7 @@ public sealed partial class RecordingViewModel2 : ObservableObject
 
         using var client = new HttpClient
         {
-            BaseAddress = new($"http://{_dm.IPAddress}:{8080}"),
+            BaseAddress = new($"http://{_addressSettings.IPAddress}:8080"),
             Timeout = TimeSpan.FromMilliseconds(10000)
         };
         try
@@ -197,7 +197,7 @@ public sealed partial class RecordingViewModel2 : ObservableObject
 
         using var client = new HttpClient
         {
-            BaseAddress = new($"http://{_dm.IPAddress}:{8080}")
+            BaseAddress = new($"http://{_addressSettings.IPAddress}:8080")
         };
         try
         {
@@ -223,7 +223,7 @@ public sealed partial class RecordingViewModel2 : ObservableObject
 
         using var client = new HttpClient
         {
-            BaseAddress = new($"http://{_dm.IPAddress}:{8080}"),
+            BaseAddress = new($"http://{_addressSettings.IPAddress}:8080"),
             Timeout = TimeSpan.FromMilliseconds(10000)
         };
 
@@ -263,7 +263,7 @@ public sealed partial class RecordingViewModel2 : ObservableObject
 
         using var client = new HttpClient
         {
-            BaseAddress = new($"http://{_dm.IPAddress}:{8080}")
+            BaseAddress = new($"http://{_addressSettings.IPAddress}:8080")
         };
         try
         {

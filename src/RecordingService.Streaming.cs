@@ -4,7 +4,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using SoldeNiaTools.Enums;
 
-public sealed partial class RecordingViewModel2
+public sealed partial class RecordingService
 {
     /// <summary>
     /// Raised with the recorder states whenever a poll changes one of them.
@@ -22,7 +22,7 @@ public sealed partial class RecordingViewModel2
     {
         using var client = new HttpClient
         {
-            BaseAddress = new($"http://{_dm.IPAddress}:{8080}"),
+            BaseAddress = new($"http://{_addressSettings.IPAddress}:8080"),
             Timeout = TimeSpan.FromMilliseconds(10000)
         };
         try
