@@ -3,7 +3,7 @@ using Views;
 public sealed partial class DirectoryBrowserViewModel {
     private async void CreateDirectory(string name) => await Command_CreateDirectoryAsync(name);
 
-    private DirectoryNodeViewModel CreateNodeViewModel(string path) => new DirectoryNodeViewModel(DirectoryNode.ofUri(path), m_dispatcher);
+    private DirectoryNodeViewModel CreateNodeViewModel(string path) => new DirectoryNodeViewModel(DirectoryNode.FromUri(path), m_dispatcher);
 
     /// <summary>
     /// True for an entry whose parent is the selected folder itself.

@@ -275,8 +275,8 @@ public sealed partial class DirectoryBrowserViewModel : ObservableObject {
                     KeyValuePair<string, IEnumerable<string>?> first = home.First();
 
                     // Top-level entries are built from the first value of the home map; null
-                    // results from ofUri are skipped here but not in the Root branch.
-                    foreach (DirectoryNode model in first.Value!.Select(x => DirectoryNode.ofUri(x))) {
+                    // results from FromUri are skipped here but not in the Root branch.
+                    foreach (DirectoryNode model in first.Value!.Select(x => DirectoryNode.FromUri(x))) {
                         if (model != null) {
                             // Directories is bound to the view, so additions go through the
                             // dispatcher.
@@ -286,7 +286,7 @@ public sealed partial class DirectoryBrowserViewModel : ObservableObject {
                 } else {
                     KeyValuePair<string, IEnumerable<string>?> first = home.First();
 
-                    foreach (DirectoryNode target in first.Value!.Select(x => DirectoryNode.ofUri(x))) {
+                    foreach (DirectoryNode target in first.Value!.Select(x => DirectoryNode.FromUri(x))) {
                         m_dispatcher.Invoke(() => Root.AddSubDirectory(target));
                     }
                 }

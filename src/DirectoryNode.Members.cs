@@ -19,7 +19,7 @@ public sealed partial class DirectoryNode
     /// The node of a folder address as the server lists it; null when the text is no absolute path
     /// or file address.
     /// </summary>
-    public static DirectoryNode? ofUri(string uri)
+    public static DirectoryNode? FromUri(string uri)
     {
         if (!Uri.TryCreate(uri, UriKind.Absolute, out Uri? address) || !address.IsFile)
         {
@@ -44,14 +44,9 @@ public sealed partial class DirectoryNode
     }
 
     /// <summary>
-    /// The label of the node: its own name.
-    /// </summary>
-    public string ld() => GetName();
-
-    /// <summary>
     /// Replaces the sub directories with the given ones, in their order.
     /// </summary>
-    public void ld(IEnumerable<DirectoryNode> directories)
+    public void SetSubDirectories(IEnumerable<DirectoryNode> directories)
     {
         List<DirectoryNode> items = directories.ToList();
         SubDirectories.Clear();

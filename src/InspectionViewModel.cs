@@ -225,8 +225,8 @@ public sealed partial class InspectionViewModel : ObservableObject
     private async Task StartStreamsAsync()
     {
         await VideosVM.StartRecordingAsync(StreamVideo);
-        await EventsVM.qy();
-        await microphone.GetAudioLevel();
+        await EventsVM.StartRecordingAsync();
+        await microphone.StartAudioAsync();
     }
 
     private async void StartInspection()

@@ -9,7 +9,7 @@ public sealed partial class MicrophoneViewModel
     /// <summary>
     /// The names of the active audio inputs; none where the machine has no Core Audio.
     /// </summary>
-    private static IEnumerable<string> CoreAudio()
+    private static IEnumerable<string> GetMicInputs()
     {
         try
         {
@@ -24,7 +24,7 @@ public sealed partial class MicrophoneViewModel
         }
     }
 
-    private async void StartAudio() => await GetAudioLevel();
+    private async void StartAudio() => await StartAudioAsync();
 
     /// <summary>
     /// Mutes or unmutes the live input that the server pulls.
@@ -38,6 +38,6 @@ public sealed partial class MicrophoneViewModel
     private void Refresh()
     {
         MicInputs.Clear();
-        MicInputs.AddRange(CoreAudio());
+        MicInputs.AddRange(GetMicInputs());
     }
 }

@@ -44,7 +44,7 @@ public sealed partial class MicrophoneViewModel : ObservableObject
     {
         MLiveImpl.DeviceSet("LIVE", "DEVICE", string.Empty);
         MLiveImpl.ObjectStart(null);
-        _micInputs.AddRange(CoreAudio());
+        _micInputs.AddRange(GetMicInputs());
 
         _addressSettings = addressSettings;
 
@@ -108,7 +108,7 @@ public sealed partial class MicrophoneViewModel : ObservableObject
         AudioLevel = MLiveImpl.GetAudioLevel();
     }
 
-    internal async Task GetAudioLevel()
+    internal async Task StartAudioAsync()
     {
         // A null, empty or "silence" selection is treated as no audio, and the timer is not
         // started in that case.

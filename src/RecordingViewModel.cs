@@ -37,14 +37,14 @@ public sealed class RecordingViewModel : ObservableObject
 
     public RecordingService RecordingService => recordingService;
 
-    public RelayCommand StartRecordingCmd => startRecordingCmd ??= new RelayCommand(async () => await qy());
+    public RelayCommand StartRecordingCmd => startRecordingCmd ??= new RelayCommand(async () => await StartRecordingAsync());
 
     public RelayCommand StopRecordingCmd => stopRecordingCmd ??= new RelayCommand(StopRecording);
 
     /// <summary>
     /// Starts the recording on all recorders; a start the server does not confirm is reported.
     /// </summary>
-    public async Task qy()
+    public async Task StartRecordingAsync()
     {
         await recordingService.StartRecording();
         if (recordingService.RecordingState != RecordingStates.Recording)

@@ -87,13 +87,13 @@ namespace Views
             // bound to a tree view must change on the thread that owns it.
             this.dispatcher.Invoke(b.Refill);
             // The model receives the items in the order they were passed in, not the sorted order.
-            this.Directory.ld(from item in items
+            this.Directory.SetSubDirectories(from item in items
                 select item.Directory);
         }
 
         public override string ToString()
         {
-            return this.Directory.ld();
+            return this.Directory.GetName();
         }
 
         private sealed class SortClosure

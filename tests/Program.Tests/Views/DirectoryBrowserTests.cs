@@ -111,7 +111,7 @@ public class DirectoryBrowserTests : IClassFixture<DvrHostFixture>
     public async Task AnEmptyFolderListsNothing()
     {
         DirectoryBrowserViewModel browser = await HomeAsync(new ViewsGraph());
-        DirectoryNodeViewModel empty = new(DirectoryNode.ofUri(Directory.CreateDirectory(Path.Combine(host.Root, "inspections", "empty")).FullName), new InlineDispatcher());
+        DirectoryNodeViewModel empty = new(DirectoryNode.FromUri(Directory.CreateDirectory(Path.Combine(host.Root, "inspections", "empty")).FullName), new InlineDispatcher());
         bool selected = false;
         browser.DirectorySelected += (_, _) => selected = true;
 

@@ -58,7 +58,7 @@ public class InspectionTests : IClassFixture<DvrHostFixture>
     public async Task TheServerIsToldOfTheInspectionFolder()
     {
         var views = new ViewsGraph();
-        DirectoryNode dive = DirectoryNode.ofUri(Path.Combine(host.Root, "inspections", "dive-02"));
+        DirectoryNode dive = DirectoryNode.FromUri(Path.Combine(host.Root, "inspections", "dive-02"));
         int open = OpenToReports();
 
         await views.Notifier.ReportWithName(dive);

@@ -17,7 +17,7 @@ public class RecordingTests : IClassFixture<DvrHostFixture>
         Dictionary<int, RecordingStates> polled = null;
         views.Recording.RecordingStateUpdated += (_, states) => polled = new(states);
 
-        await views.Events.qy();
+        await views.Events.StartRecordingAsync();
         Assert.Equal(RecordingStates.Recording, views.Recording.RecordingState);
         await Eventually.True(() => polled is not null);
         Assert.All(polled.Values, state => Assert.Equal(RecordingStates.Recording, state));
