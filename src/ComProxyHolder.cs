@@ -1,0 +1,12 @@
+using MLPROXYLib;
+
+public sealed class ComProxyHolder
+{
+    private static CoMLProxyClass? _comLProxy;
+
+    public ComProxyHolder()
+    {
+    }
+
+    private static string _dicVar = "dicMachine";
+}
