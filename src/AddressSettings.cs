@@ -8,8 +8,8 @@ public sealed partial class AddressSettings : ObservableObject
 
     public string IPAddress
     {
-        // Returns null until a value is set; the ! only silences warnings.
-        get => mIPAddress!;
+        // Returns null until a value is set.
+        get => mIPAddress;
 
         set => Set("IPAddress", ref mIPAddress, value);
     }

@@ -99,14 +99,9 @@ public sealed partial class ConnectionViewModel : ObservableObject
         {
             // Listeners are notified only when Set reports a real change, so assigning the same
             // value twice raises nothing.
-            if (this.Set<bool?>( FrameGuard.kl(-249783356), ref this._isConnected, value))
+            if (this.Set( FrameGuard.kl(-249783356), ref this._isConnected, value))
             {
-                EventHandler<bool?>?  isConnectedChanged = this._isConnectedChanged;
-                if ( isConnectedChanged is null )
-                {
-                    return;
-                }
-                isConnectedChanged(this, value);
+                this._isConnectedChanged?.Invoke(this, value);
             }
         }
     }
@@ -125,7 +120,7 @@ public sealed partial class ConnectionViewModel : ObservableObject
         }
         set
         {
-            this.Set<string>( FrameGuard.kl(-249783324), ref this._endpointMessage, value);
+            this.Set( FrameGuard.kl(-249783324), ref this._endpointMessage, value);
         }
     }
 
@@ -152,13 +147,13 @@ public sealed partial class ConnectionViewModel : ObservableObject
         if (await SendPingLocalAsync())
         {
             System.Threading.Interlocked.Exchange(ref this._connectionCount, 0);
-            this.IsConnected = new bool?(true);
+            this.IsConnected = true;
         }
         else
         {
             if (System.Threading.Interlocked.Increment(ref this._connectionCount) > 3)
             {
-                this.IsConnected = new bool?(false);
+                this.IsConnected = false;
             }
         }
     }
@@ -210,7 +205,7 @@ public sealed partial class ConnectionViewModel : ObservableObject
         {
             // Any exception, including the 5 s timeout, ends in false with the same message as an
             // unreachable host.
-            IsConnected = new bool?(false);
+            IsConnected = false;
             ResultMessage = FrameGuard.kl(-249783476);
         }
     }
@@ -221,7 +216,6 @@ public sealed partial class ConnectionViewModel : ObservableObject
     /// </summary>
     private async Task<bool> SendPingLocalAsync()
     {
-        bool result;
         try
         {
             HttpClient httpClient = new HttpClient();
@@ -235,17 +229,15 @@ public sealed partial class ConnectionViewModel : ObservableObject
                     Dictionary<string, bool> dictionary = await httpResponseMessage.Content.ReadFromJsonAsync<Dictionary<string, bool>>();
                     // Checks the key first so a reply without it gives false instead of throwing
                     // KeyNotFoundException.
-                    result = (dictionary.ContainsKey( FrameGuard.kl(-249783525) ) && dictionary[ FrameGuard.kl(-249783525) ]);
-                    return result;
+                    return dictionary.ContainsKey( FrameGuard.kl(-249783525) ) && dictionary[ FrameGuard.kl(-249783525) ];
                 }
             }
-            result = false;
+            return false;
         }
         catch
         {
-            result = false;
+            return false;
         }
-        return result;
     }
 
     #endregion

@@ -42,7 +42,7 @@ public sealed partial class InspectionsViewModel : ObservableObject
 		}
 		set
 		{
-			base.Set<bool>("LoadingInspections", ref m_LoadingInspections, value);
+			base.Set("LoadingInspections", ref m_LoadingInspections, value);
 		}
 	}
 
@@ -54,7 +54,7 @@ public sealed partial class InspectionsViewModel : ObservableObject
 		}
 		set
 		{
-			base.Set<bool>("LoadingInspectionsFailed", ref m_LoadingInspectionsFailed, value);
+			base.Set("LoadingInspectionsFailed", ref m_LoadingInspectionsFailed, value);
 		}
 	}
 
@@ -100,10 +100,9 @@ public sealed partial class InspectionsViewModel : ObservableObject
 
 	private async Task LoadInspectionList()
 	{
-		bool? isConnected = m_Connection.IsConnected;
 		// A null IsConnected counts as disconnected. Nothing loads and both flags keep their
 		// values.
-		if (!(isConnected.GetValueOrDefault() == true && isConnected.HasValue))
+		if (m_Connection.IsConnected != true)
 		{
 			return;
 		}
@@ -132,7 +131,7 @@ public sealed partial class InspectionsViewModel : ObservableObject
 				LoadingInspectionsFailed = false;
 				// Keeps the first five paths in the service's order; for example, 8 returned paths
 				// give 5 nodes.
-				RecentInspections.AddRange(enumerable.Select((string x) => new DirectoryInfo(x)).Select((DirectoryInfo x) => new DirectoryNode(x)).Take(5));
+				RecentInspections.AddRange(enumerable.Select(x => new DirectoryInfo(x)).Select(x => new DirectoryNode(x)).Take(5));
 			}
 		}
 		catch (Exception)

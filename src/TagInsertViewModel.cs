@@ -20,14 +20,8 @@ public sealed partial class TagInsertViewModel : ObservableObject
         // The tags are added once, in the order they are listed, and the collection is never
         // cleared.
         Tags.AddRange(new[] { FrameGuard.kl(-249785758), FrameGuard.kl(-249785739), FrameGuard.kl(-249785730), FrameGuard.kl(-249785849), FrameGuard.kl(-249785848), FrameGuard.kl(-249785837), FrameGuard.kl(-249785824), FrameGuard.kl(-249785803), FrameGuard.kl(-249785794), FrameGuard.kl(-249785664), FrameGuard.kl(-249785653), FrameGuard.kl(-249785639), FrameGuard.kl(-249785621) });
-        // Reading the property creates the command, so it is never null here. Re-querying lets
-        // bound controls pick up the disabled state while no tag is selected.
-        var insertCmd = InsertCmd;
-        if (insertCmd is null)
-        {
-            return;
-        }
-        insertCmd.RaiseCanExecuteChanged();
+        // Re-querying lets bound controls pick up the disabled state while no tag is selected.
+        InsertCmd.RaiseCanExecuteChanged();
     }
 
     #endregion

@@ -18,10 +18,10 @@ using SoldeNiaTools.Interfaces;
         public App()
         {
             g.fj();
-            var d = new System.Timers.Timer { Interval = System.TimeSpan.FromHours(1).TotalMilliseconds };
-            d.Elapsed += (_, _)
+            var tempMediaCleanupTimer = new System.Timers.Timer { Interval = System.TimeSpan.FromHours(1).TotalMilliseconds };
+            tempMediaCleanupTimer.Elapsed += (_, _)
                 => SoldeNiaTools.Factories.DeleteTempMediaFilesJobFactory.Create().Execute();
-            d.Start();
+            tempMediaCleanupTimer.Start();
         }
 
         /// <summary>

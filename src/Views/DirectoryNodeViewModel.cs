@@ -17,14 +17,12 @@ namespace Views
 
         public DirectoryNodeViewModel(DirectoryNode directory, IDispatcher dispatcher)
         {
-            DirectoryNodeViewModel.DispatcherClosure c = new DirectoryNodeViewModel.DispatcherClosure();
-            c.Dispatcher = dispatcher;
             this.Directory = directory;
-            this.dispatcher = c.Dispatcher;
+            this.dispatcher = dispatcher;
             
             // Every child view model is built recursively with the same dispatcher, so
             // constructing the root builds the whole tree at once.
-            var nodes = directory.SubDirectories.Select(c.CreateNode);
+            var nodes = directory.SubDirectories.Select(node => new DirectoryNodeViewModel(node, dispatcher));
             this.SubDirectories.AddRange(nodes);
         }
 
@@ -74,18 +72,22 @@ namespace Views
 
         public void ReorderSubDirectories(IEnumerable<DirectoryNodeViewModel> items)
         {
-            DirectoryNodeViewModel.SortClosure b = new DirectoryNodeViewModel.SortClosure();
-            b.Owner = this;
             // Siblings are ordered by their ToString text, which is the directory's own label, so
             // two folders with equal labels keep no set relative order.
-            b.SortedItems = (from item in items orderby item.ToString()
-                select item).ToList<DirectoryNodeViewModel>();
+            List<DirectoryNodeViewModel> sortedItems = (from item in items orderby item.ToString()
+                select item).ToList();
             // Each child sorts its own children first, so the whole subtree below this node is
             // reordered depth-first before this level is refilled.
-            b.SortedItems.ForEach(b.ReorderChildren);
+            sortedItems.ForEach(item => item.ReorderSubDirectories(item.SubDirectories));
             // The view collection is rebuilt on the dispatcher, because an ObservableCollection
             // bound to a tree view must change on the thread that owns it.
-            this.dispatcher.Invoke(b.Refill);
+            this.dispatcher.Invoke(() =>
+            {
+                // Clear is dispatched again from inside a dispatched call; the refill then adds
+                // every sorted item back, so the count stays the same and only the order changes.
+                this.dispatcher.Invoke(() => this.SubDirectories.Clear());
+                sortedItems.ForEach(d => this.SubDirectories.Add(d));
+            });
             // The model receives the items in the order they were passed in, not the sorted order.
             this.Directory.SetSubDirectories(from item in items
                 select item.Directory);
@@ -94,35 +96,6 @@ namespace Views
         public override string ToString()
         {
             return this.Directory.GetName();
-        }
-
-        private sealed class SortClosure
-        {
-            public DirectoryNodeViewModel Owner;
-            public List<DirectoryNodeViewModel> SortedItems;
-
-            internal void ReorderChildren(DirectoryNodeViewModel item)
-            {
-                item.ReorderSubDirectories(item.SubDirectories);
-            }
-
-            internal void Refill()
-            {
-                // Clear is dispatched again from inside a dispatched call; the refill then adds
-                // every sorted item back, so the count stays the same and only the order changes.
-                this.Owner.dispatcher.Invoke(() => this.Owner.SubDirectories.Clear());
-                this.SortedItems.ForEach(d => this.Owner.SubDirectories.Add(d));
-            }
-        }
-
-        private sealed class DispatcherClosure
-        {
-            public IDispatcher Dispatcher;
-
-            internal DirectoryNodeViewModel CreateNode(DirectoryNode node)
-            {
-                return new DirectoryNodeViewModel(node, this.Dispatcher);
-            }
         }
     }
 

@@ -27,15 +27,14 @@ namespace Views
 
         public MainViewModel ()
         {
-            MainViewModel.ServiceClosure c = new MainViewModel.ServiceClosure();
-            c.Dispatcher = new DispatcherInvoker();
-            SimpleIoc @default = SimpleIoc.Default;
+            DispatcherInvoker dispatcher = new DispatcherInvoker();
+            SimpleIoc ioc = SimpleIoc.Default;
             // The dispatcher is registered before any service is built, because the services below
             // may resolve it from the container while they are being constructed.
-            @default.Register<IDispatcher>(c.GetDispatcher);
+            ioc.Register<IDispatcher>(() => dispatcher);
             // The dialog service must be registered before the events view model, which takes it
             // from the container a few lines down.
-            @default.Register<SoldeNia.Core.Desktop.Messaging.Interfaces.IDialogService, SoldeNiaDialogService>();
+            ioc.Register<SoldeNia.Core.Desktop.Messaging.Interfaces.IDialogService, SoldeNiaDialogService>();
             // The transitioner is set through the property so that a change notification is
             // raised; the connection view model built next depends on it.
             this.InspectionTransitioner = new AudioTransitionerService();
@@ -47,12 +46,12 @@ namespace Views
             this.inspectionDirectoryService = new ServerNotifier(this.IPService);
             // One notification host is shared by the snackbar, the events view model and the
             // channels view model, so all three post to the same queue.
-            NotificationHost dependencyService = new NotificationHost();
-            this.snackbarVM = new SnackbarServiceHolder(dependencyService);
-            this.eventsVM = new RecordingViewModel(this.IPService, c.Dispatcher, this.RecordingService, @default.GetInstance<SoldeNia.Core.Desktop.Messaging.Interfaces.IDialogService>(), dependencyService);
+            NotificationHost notificationHost = new NotificationHost();
+            this.snackbarVM = new SnackbarServiceHolder(notificationHost);
+            this.eventsVM = new RecordingViewModel(this.IPService, dispatcher, this.RecordingService, ioc.GetInstance<SoldeNia.Core.Desktop.Messaging.Interfaces.IDialogService>(), notificationHost);
             this.framegrabService = new ServerStatusChecker(this.IPService);
-            this.videosVM = new ChannelsViewModel(this.IPService, c.Dispatcher, this.RecordingService, this.FramegrabService, dependencyService);
-            this.directoryVM = new DirectoryBrowserViewModel(this.IPService, c.Dispatcher);
+            this.videosVM = new ChannelsViewModel(this.IPService, dispatcher, this.RecordingService, this.FramegrabService, notificationHost);
+            this.directoryVM = new DirectoryBrowserViewModel(this.IPService, dispatcher);
             this.audioInputService = new MicrophoneViewModel(this.IPService);
             this.tagsVM = new TagInsertViewModel();
             // The inspection view model is built last because it takes the address settings,
@@ -194,16 +193,6 @@ namespace Views
             get
             {
                 return this.videosVM;
-            }
-        }
-
-        private sealed class ServiceClosure
-        {
-            public DispatcherInvoker Dispatcher;
-
-            internal IDispatcher GetDispatcher()
-            {
-                return this.Dispatcher;
             }
         }
     }

@@ -17,10 +17,10 @@ public sealed partial class MainWindow : Window
         this.InitializeComponent();
         // With custom chrome the system buttons are routed commands, so each one needs a binding
         // here to have any effect.
-        base.CommandBindings.Add(new CommandBinding(SystemCommands.CloseWindowCommand, new ExecutedRoutedEventHandler(this.CommandBinding_OnCloseWindow)));
-        base.CommandBindings.Add(new CommandBinding(SystemCommands.MaximizeWindowCommand, new ExecutedRoutedEventHandler(this.CommandBinding_OnMaximizeWindow), new CanExecuteRoutedEventHandler(this.CommandBinding_OnCanResizeWindow)));
-        base.CommandBindings.Add(new CommandBinding(SystemCommands.MinimizeWindowCommand, new ExecutedRoutedEventHandler(this.CommandBinding_OnMinimizeWindow), new CanExecuteRoutedEventHandler(this.CommandBinding_OnCanMinimizeWindow)));
-        base.CommandBindings.Add(new CommandBinding(SystemCommands.RestoreWindowCommand, new ExecutedRoutedEventHandler(this.CommandBinding_OnRestoreWindow), new CanExecuteRoutedEventHandler(this.CommandBinding_OnCanResizeWindow)));
+        base.CommandBindings.Add(new CommandBinding(SystemCommands.CloseWindowCommand, this.CommandBinding_OnCloseWindow));
+        base.CommandBindings.Add(new CommandBinding(SystemCommands.MaximizeWindowCommand, this.CommandBinding_OnMaximizeWindow, this.CommandBinding_OnCanResizeWindow));
+        base.CommandBindings.Add(new CommandBinding(SystemCommands.MinimizeWindowCommand, this.CommandBinding_OnMinimizeWindow, this.CommandBinding_OnCanMinimizeWindow));
+        base.CommandBindings.Add(new CommandBinding(SystemCommands.RestoreWindowCommand, this.CommandBinding_OnRestoreWindow, this.CommandBinding_OnCanResizeWindow));
     }
 
     #endregion
@@ -33,7 +33,7 @@ public sealed partial class MainWindow : Window
     /// </summary>
     public override void OnApplyTemplate()
     {
-        Rectangle? rectangle = (base.GetTemplateChild( FrameGuard.kl(-249782702) ) as Rectangle);
+        Rectangle? rectangle = base.GetTemplateChild( FrameGuard.kl(-249782702) ) as Rectangle;
         if (rectangle is not null)
         {
             rectangle.MouseLeftButtonDown += this.Window_OnMouseLeftButtonDown;
