@@ -117,7 +117,7 @@ namespace DravaFen
         private readonly SimpleIoc ioc;
         private readonly List<RecordingDirectorySyncService> syncServices = new();
         private readonly List<SoldeNiaRecorder> clipRecorders = new();
-        private AccessCodeService accessCodeServicemyVar;
+        private AccessCodeService accessCodeService;
         // Our own ViewModels
         private ActivationService activationService;
         private SoldeNiaRecorder anomaly;
@@ -139,7 +139,7 @@ namespace DravaFen
         private RecordingViewModel eventsVM;
         private FolderPickingService folderPickingService;
         private GlobalSettingsVM globalSettings;
-        private bool hasStartedLogginIn;
+        private bool hasStartedLoggingIn;
         private bool isInitializing = true;
         private DataRelayService inputRelay;
         private LastReceivedService lastReceivedService;
@@ -193,8 +193,8 @@ namespace DravaFen
         // User Interface
         public AccessCodeService AccessCodeService
         {
-            get => accessCodeServicemyVar;
-            set => Set(nameof(AccessCodeService), ref accessCodeServicemyVar, value);
+            get => accessCodeService;
+            set => Set(nameof(AccessCodeService), ref accessCodeService, value);
         }
 
         public ActivationService ActivationService
@@ -316,8 +316,8 @@ namespace DravaFen
 
         public bool HasStartedLoggingIn
         {
-            get => hasStartedLogginIn;
-            private set => Set(nameof(HasStartedLoggingIn), ref hasStartedLogginIn, value);
+            get => hasStartedLoggingIn;
+            private set => Set(nameof(HasStartedLoggingIn), ref hasStartedLoggingIn, value);
         }
 
         public bool IsConnectedToHub { get; private set; }
@@ -529,11 +529,11 @@ namespace DravaFen
             bool loadingSettings = true;
             ProgressService.Add(new Tuple<Func<bool>, string>(() => !loadingSettings, "Loading settings..."));
             
-            settingsService.ApplySettingsError += (a, e) =>
+            settingsService.ApplySettingsError += (_, e) =>
             {
                 bool applySettingsError = true;
                 ProgressService.Add(new Tuple<Func<bool>, string>(() => !applySettingsError, "ErrorCode:0004 " + e + " Please contact support@company.example"));
-                a = Task.Run(async () => {
+                _ = Task.Run(async () => {
                     await Task.Delay(TimeSpan.FromSeconds(24));
                     applySettingsError = false;
                 });
@@ -553,7 +553,7 @@ namespace DravaFen
         {
             HasStartedLoggingIn = true;
 
-            _ = ioc.CreateInstance<IdentityController>((((SKUVM.Version)).ToString(), groupId));
+            _ = ioc.CreateInstance<IdentityController>((SKUVM.Version.ToString(), groupId));
 
             ProgressService.Add(new Tuple<Func<bool>, string>(() => IsConnectedToHub, "Connecting to hub..."));
             await ClientHubConnectionService.StartAsync();
@@ -592,9 +592,9 @@ namespace DravaFen
             if (SKUService.ShowStreaming)
             {
                 var dialog = ioc.GetInstance<IDialogService>();
-                foreach (var obj in ioc.GetAllInstances<IEnumerable<ISoldeNiaStream>>().SelectMany(s => s).Distinct())
+                foreach (var streamer in ioc.GetAllInstances<IEnumerable<ISoldeNiaStream>>().SelectMany(s => s).Distinct())
                 {
-                    obj.Warning += (_, e) => dialog.Show(e, "SoldeNia");
+                    streamer.Warning += (_, e) => dialog.Show(e, "SoldeNia");
                 }
 
                 var clientIoService = ioc.CreateInstance<ClientIOService>(ioc.GetAllInstances<IEnumerable<ISoldeNiaStream>>().First());
@@ -613,7 +613,6 @@ namespace DravaFen
 
             foreach (SoldeNiaMultiStreamingVM stream in streams)
                 await stream.RefreshPresentationsAsync();
-            int count = Math.Min(repo.Count(), streams.Count());
 
             for (int i = 0; i < repo.Count() && i < streams.Count(); i++)
             {
@@ -777,7 +776,7 @@ namespace DravaFen
             definitions = new List<DataDefinition>();
             try
             {
-            FileInfo dataDefinitionFile = new(Path.Combine(new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory + $"\\").FullName, "datadefinitions.json"));
+            FileInfo dataDefinitionFile = new(Path.Combine(new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory + "\\").FullName, "datadefinitions.json"));
             var seaviewData = JsonConvert.DeserializeObject<List<DataDefinition>>(File.ReadAllText(dataDefinitionFile.FullName));
             definitions.AddRange(seaviewData);
             }
@@ -864,7 +863,7 @@ namespace DravaFen
             IList<SoldeNiaRecorderVM> recordingVMs = new List<SoldeNiaRecorderVM>();
             recorders = new List<SoldeNiaRecorder>();
 
-            ioc.Register(() => (IEnumerable<string>)SoldeNiaWriter.GetFilteredCodecs().Distinct());
+            ioc.Register(() => SoldeNiaWriter.GetFilteredCodecs().Distinct());
 
             SoldeNiaTools.SoldeNiaLive.Services.InputConfigurationService config = new();
             ioc.Register(() => config);
@@ -1058,17 +1057,17 @@ namespace DravaFen
                 #endregion
 
                 #region Ethernet WebRTC
-                SoldeNiaLiveWebRTCInput vm = new(channelIndex);
+                SoldeNiaLiveWebRTCInput liveWebRTCInput = new(channelIndex);
                 IDataStreamInput webRTCInput;
                 if (SKUService.IsTimecodeEnabled)
-                    webRTCInput = new EmbeddedTimecodeInput(vm, timeSource);
+                    webRTCInput = new EmbeddedTimecodeInput(liveWebRTCInput, timeSource);
                 else
-                    webRTCInput = new EmbeddedDataInput(vm);
+                    webRTCInput = new EmbeddedDataInput(liveWebRTCInput);
 
                 if (i == 0 && SKUService.IsTimecodeEnabled)
                     timecodeInput = webRTCInput as EmbeddedTimecodeInput;
 
-                DropoutCounter dropout = new(vm);
+                DropoutCounter dropout = new(liveWebRTCInput);
                 #endregion
 
                 #region SoldeNiaFileClass
@@ -1076,7 +1075,7 @@ namespace DravaFen
                 EmbeddedDataInput fileClassInput = new(ioc.CreateInstance<SoldeNiaFileClass>(fileClassLogger));
                 #endregion
 
-                PresentationInputVM presentationInputVM = ioc.CreateInstance<PresentationInputVM>(new[] { (IDataStreamInput)webRTCInput, fileClassInput }, new FileLoggingService(new FileInfo("./log/PresentationInputVM.log"), true), channelIndex);
+                PresentationInputVM presentationInputVM = ioc.CreateInstance<PresentationInputVM>(new[] { webRTCInput, fileClassInput }, new FileLoggingService(new FileInfo("./log/PresentationInputVM.log"), true), channelIndex);
 
                 ioc.Register(() => presentationInputVM, key);
                 settingsService.Register(presentationInputVM);
@@ -1185,7 +1184,7 @@ namespace DravaFen
                 ioc.Register(() => framegrabService, key);
                 settingsService.Register(framegrabService);
 
-                PictureSourceSelectionService compositePictureTaker = new((IEnumerable<IAsyncPictureTaker>) new IAsyncPictureTaker[]
+                PictureSourceSelectionService compositePictureTaker = new(new IAsyncPictureTaker[]
                                                                             {
                                                                                 rayfinStillService,
                                                                                 framegrabService,
@@ -1224,8 +1223,8 @@ namespace DravaFen
                 NetworkStatsService networkStats = new();
                 ioc.Register(() => networkStats, key);
 
-                PopoutService env = ioc.CreateInstance<PopoutService>(key, channelIndex);
-                ioc.GetInstance<TimedSettingsService>().Register(env);
+                PopoutService popoutService = ioc.CreateInstance<PopoutService>(key, channelIndex);
+                ioc.GetInstance<TimedSettingsService>().Register(popoutService);
 
                 #region Recording
                 IList<IPreviewInput> recordingInputs = new List<IPreviewInput>();
@@ -1326,7 +1325,7 @@ namespace DravaFen
                     recordingVMs.Add(recordingVM);
                     settingsService.Register(recordingVM);
 
-                    AudioRecordingService audioRecordingService = new((MLiveClass)audioInput, recorder, timeSource, channelIndex);
+                    AudioRecordingService audioRecordingService = new(audioInput, recorder, timeSource, channelIndex);
                     settingsService.Register(audioRecordingService);
                     if (SKUService.ShowInspection)
                     {
@@ -1521,7 +1520,7 @@ namespace DravaFen
 
             // Multiple instance services
             FrameGrabService[] framegrabServices = ioc.GetAllInstances<FrameGrabService>().ToArray();
-            List<(FrameGrabService framegabService, IPathParsingService pathParsingService)> framegrabServiceData = new();
+            List<(FrameGrabService framegrabService, IPathParsingService pathParsingService)> framegrabServiceData = new();
             for (int i = 0; i < framegrabServices.Length; i++)
                 framegrabServiceData.Add((framegrabServices[i], picturePathServices[i].PathParsingService));
 
@@ -1751,7 +1750,7 @@ namespace DravaFen
             }
 
             ioc.Register<IEnumerable<PriorityVideo>>(() => priorityVideos);
-            ioc.Register<IEnumerable<InputMonitorService>>(() => priorityVideos.Select(m => m.InputMonitorService));
+            ioc.Register(() => priorityVideos.Select(m => m.InputMonitorService));
             ioc.Register(() => ioc.GetAllInstances<LiveSourceVM>().ToArray());
             ioc.Register(() => ioc.GetAllInstances<EthernetInputVM>().ToArray());
             ioc.Register(() => ioc.GetAllInstances<CaptureSourceVM>().ToArray());
@@ -1987,8 +1986,8 @@ namespace DravaFen
             EventLogger eventLogger = new(new FileLoggingService(), pathParsingServices.First(), ioc.GetInstance<ITimeSourceService>());
             ioc.Register(() => eventLogger);
             ioc.Register(() => new InspectorStreamingService(srtOutputs, channelNameVMs));
-            EventsService eventsServices = ioc.CreateInstance<EventsService>();
-            ioc.Register(() => eventsServices);
+            EventsService eventsService = ioc.CreateInstance<EventsService>();
+            ioc.Register(() => eventsService);
             InspectorService = new InspectorService(ioc.GetInstance<InspectorAudioService>(),
                                                     ioc.GetInstance<DefinedDataRepo>(),
                                                     ioc.GetAllInstances<PreviewVM>(),

@@ -34,7 +34,6 @@ namespace DravaFen.Controls
         {
             // Clamps the saved caret to the current text length in case the text got shorter.
             _ = lastCaretIndex.Clamp(0, lastFocus.Text.Length);
-            _ = lastFocus;
         }
 
         private void TextBox_LostFocus(object sender, RoutedEventArgs e)

@@ -37,7 +37,7 @@ namespace DravaFen.Factories
                                                 inputs,
                                                 index,
                                                 new FileLoggingService(new FileInfo("./log/SoldeNiaMultiStreamingVM.log"), true));
-            ioc.Register<SoldeNiaMultiStreamingVM>(() => multiVM, index.ToString());
+            ioc.Register(() => multiVM, index.ToString());
             return multiVM;
         }
     }

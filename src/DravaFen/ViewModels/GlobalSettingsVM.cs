@@ -42,7 +42,7 @@ namespace DravaFen.ViewModels
         private readonly SoldeNiaWriter[] inspectorSRTOutputs = new SoldeNiaWriter[0];
         private readonly IEnumerable<PresentationInputVM> presentationInputs = Enumerable.Empty<PresentationInputVM>();
         private readonly PreviewVM[] previewVMs = Array.Empty<PreviewVM>();
-        private readonly SoldeNiaRecorder[] recordingVMs = Array.Empty<SoldeNiaRecorder>();
+        private readonly SoldeNiaRecorder[] recorders = Array.Empty<SoldeNiaRecorder>();
         private readonly IEnumerable<SoldeNiaMultiStreamingVM> streamingVMs = Enumerable.Empty<SoldeNiaMultiStreamingVM>();
 
         private bool downscaleInspectorOutput = true;
@@ -130,7 +130,7 @@ namespace DravaFen.ViewModels
             {
                 if (Set(nameof(RestartOnFailure), ref restartOnFailure, value))
                 {
-                    foreach (var item in recordingVMs)
+                    foreach (var item in recorders)
                     {
                         item.RestartOnFailure = value;
                     }
@@ -206,7 +206,7 @@ namespace DravaFen.ViewModels
             SoldeNiaMultiStreamingVM[] streamingVMs,
             SoldeNiaWriter[] inspectorSRTOutputs,
             PreviewVM[] previewVMs,
-            SoldeNiaRecorder[] recordingVMs,
+            SoldeNiaRecorder[] recorders,
             IDispatcher dispatcher,
             int numberOfChannels)
         {
@@ -214,7 +214,7 @@ namespace DravaFen.ViewModels
             this.streamingVMs = streamingVMs;
             this.inspectorSRTOutputs = inspectorSRTOutputs;
             this.previewVMs = previewVMs;
-            this.recordingVMs = recordingVMs;
+            this.recorders = recorders;
             this.dispatcher = dispatcher;
             this.numberOfChannels = numberOfChannels;
         }

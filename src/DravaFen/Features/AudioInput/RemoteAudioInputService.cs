@@ -85,8 +85,7 @@ namespace DravaFen.Features.AudioInput
             // The seconds-level timestamp gives each connection its own file; two connects within
             // one second would get the same name.
             var name = $@"C:\Temp\test{DateTime.Now:yyyyMMdd-HHmmss}.mp3";
-            M_AUD_PROPS format;
-            format = new()
+            M_AUD_PROPS format = new()
             {
                 nChannels = 2,
                 nBitsPerSample = 16,
@@ -95,7 +94,7 @@ namespace DravaFen.Features.AudioInput
             mFileClass.FormatAudioSet(eMFormatType.M_FORMAT_TYPE_INTERMEDIATE, ref format);
             mFileClass.FormatAudioSet(eMFormatType.M_FORMAT_TYPE_NATIVE, ref format);
             mFileClass.FormatAudioSet(eMFormatType.M_FORMAT_TYPE_MIDDLEWARE_NATIVE, ref format);
-            audioWriter.WriterNameSet(name, $" format='mp3' video::codec='null' audio::codec='libmp3lame'");
+            audioWriter.WriterNameSet(name, " format='mp3' video::codec='null' audio::codec='libmp3lame'");
             // The writer must start after the formats are set, or it would pick up the source's
             // own format.
             audioWriter.ObjectStart(MFileClass);

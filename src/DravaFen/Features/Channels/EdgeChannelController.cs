@@ -11,12 +11,12 @@ namespace DravaFen.Features.Channels
     /// </summary>
     public class EdgeChannelController
     {
-        public EdgeChannelController(HubConnection hubConnection, (EdgeWebRTCOutputVM Output, Func<string> RaiseSelectedContainerChanged)[] outputs)
+        public EdgeChannelController(HubConnection hubConnection, (EdgeWebRTCOutputVM Output, Func<string> GetChannelName)[] outputs)
         {
             hubConnection.On("Channels", () => outputs.Select(o => new EdgeChannel
             {
                 Index = o.Output.Id,
-                Name = o.RaiseSelectedContainerChanged(),
+                Name = o.GetChannelName(),
                 Address = o.Output.IP,
                 Port = o.Output.Port,
                 Room = o.Output.Room,

@@ -26,7 +26,7 @@ namespace DravaFen.Features.Edge
 		/// Each output pairs with a callback; the name controller receives only the callbacks and
 		/// the channel controller receives the whole array.
 		/// </summary>
-		private readonly (EdgeWebRTCOutputVM Output, Func<string> RaiseSelectedContainerChanged)[] outputs;
+		private readonly (EdgeWebRTCOutputVM Output, Func<string> GetChannelName)[] outputs;
 		private readonly ObservableCollection<EdgeSource> sourceRepo;
 		private string edgeServerAddress;
 		private HubConnection hubConnection;
@@ -38,7 +38,7 @@ namespace DravaFen.Features.Edge
 		#region Public Constructors
 
 		public EdgeSourcesService(ObservableCollection<EdgeSource> sourceRepo,
-			(EdgeWebRTCOutputVM Output, Func<string> RaiseSelectedContainerChanged)[] outputs,
+			(EdgeWebRTCOutputVM Output, Func<string> GetChannelName)[] outputs,
 			IDispatcher dispatcher)
 		{
 			this.sourceRepo = sourceRepo;
@@ -100,7 +100,7 @@ namespace DravaFen.Features.Edge
 
 			_ = new EdgeChannelController(hubConnection, outputs);
 			peerService = new PeerService(hubConnection);
-			new EdgeChannelNameController(hubConnection, outputs.Select(o => o.RaiseSelectedContainerChanged));
+			new EdgeChannelNameController(hubConnection, outputs.Select(o => o.GetChannelName));
 
 			try
 			{

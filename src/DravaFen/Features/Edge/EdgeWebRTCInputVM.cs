@@ -72,7 +72,7 @@ namespace DravaFen.Features.Edge
 			Icon = Application.Current.TryFindResource("Edge") as PathGeometry;
 			// Every property change except Summary rebuilds Summary; the exception stops it from
 			// triggering itself.
-			PropertyChanged += (_, e) => PropertChanged(e);
+			PropertyChanged += (_, e) => UpdateSummary(e);
 			// Keeps the selection valid when a refresh swaps the source objects.
 			sourceRepo.CollectionChanged += SourceRepo_CollectionChanged;
 		}
@@ -294,9 +294,9 @@ namespace DravaFen.Features.Edge
 			return SelectedSource.Channels.First(c => c.Index == index);
 		}
 
-		private void PropertChanged(System.ComponentModel.PropertyChangedEventArgs EventArgs)
+		private void UpdateSummary(System.ComponentModel.PropertyChangedEventArgs e)
 		{
-			if (EventArgs.PropertyName == nameof(Summary))
+			if (e.PropertyName == nameof(Summary))
 			{
 				return;
 			}

@@ -52,7 +52,7 @@ namespace DravaFen.Features.Grid
         {
             // Only inputs whose IsStarted is true take a tile; a null IsStarted counts as not
             // started.
-            var ptrs = inputs.Where(p => p.IsStarted ?? false).Select(p => (object)p.GetSource()).ToArray();
+            var ptrs = inputs.Where(p => p.IsStarted ?? false).Select(p => p.GetSource()).ToArray();
             rows = (int)rowConverter.Convert(ptrs.Count(), null, null, CultureInfo.InvariantCulture);
             columns = (int)columnConverter.Convert(ptrs.Count(), null, null, CultureInfo.InvariantCulture);
 

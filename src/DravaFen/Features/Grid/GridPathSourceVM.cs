@@ -284,11 +284,11 @@ namespace DravaFen.Features.Grid
         /// </summary>
         private async Task OpenAsync(FileSystemInfo path, bool searchExact = true)
         {
-            var description = await GetWindowsAsync();
+            var windows = await GetWindowsAsync();
 
-            if (description.Any(w => searchExact ? (w.Value == path.Name) : w.Value.Contains(path.Name)))
+            if (windows.Any(w => searchExact ? (w.Value == path.Name) : w.Value.Contains(path.Name)))
             {
-                var window = description.First(w => searchExact ? (w.Value == path.Name) : w.Value.Contains(path.Name));
+                var window = windows.First(w => searchExact ? (w.Value == path.Name) : w.Value.Contains(path.Name));
 
                 await windowGrabber.SetForegroundWindowAsync(window.Key);
             }
