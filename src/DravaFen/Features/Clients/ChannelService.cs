@@ -268,7 +268,7 @@ public class ChannelService
                         var pi = cloudSource.PresentationSources.SelectMany(p => p.Channels).FirstOrDefault(c => c.Output.StreamKey == channel.PresentationInputState.Channel.Output.StreamKey);
                         if (pi == null)
                         {
-                            Error($"Unable to start presentation input. No matching channels found.");
+                            Error("Unable to start presentation input. No matching channels found.");
                         }
                         cloudSource.Channel = pi;
 
@@ -713,7 +713,7 @@ public class ChannelService
                 (captureSource is null || captureSource.IsStarted == false) &&
                 (cloudSource is null || cloudSource.IsStarted == false) &&
                 (rayfinSource is null || rayfinSource.IsStarted == false))
-                sender = tcs.TrySetResult();
+                tcs.TrySetResult();
         }
 
         // Listen for capture sources to stop, then unsubscribe

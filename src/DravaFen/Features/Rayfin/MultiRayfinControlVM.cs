@@ -78,11 +78,11 @@ namespace DravaFen.Features.Rayfin
         }
 
         [PreferredConstructor]
-        public MultiRayfinControlVM(IEnumerable<InputMonitorService> inputs, IEnumerable<RayfinService> rayfinControlVMs, IEnumerable<SoldeNiaRecorderVM> recordingVMs,
+        public MultiRayfinControlVM(IEnumerable<InputMonitorService> inputs, IEnumerable<RayfinService> rayfinServices, IEnumerable<SoldeNiaRecorderVM> recordingVMs,
             IEnumerable<RayfinStorageService> storageServices, GridPathSourceVM gridPathSourceVM)
         {
             this.inputs = inputs;
-            this.rayfinControlServices = rayfinControlVMs;
+            this.rayfinControlServices = rayfinServices;
             this.recordingVMs = recordingVMs;
             this.storageServices = storageServices;
             this.gridPathSourceVM = gridPathSourceVM;

@@ -32,8 +32,8 @@ public class RayfinRTSPInputVM : EthernetInputVM, ISetting, IId
    private RelayCommand lowCmd;
    private RelayCommand mediumCmd;
    private RelayCommand restartRtspCmd;
-   private int rTSPBitrate;
-   private string rTSPEncoder;
+   private int rtspBitrate;
+   private string rtspEncoder;
    private string rtspResolution;
    private RelayCommand setQualityCmd;
    private RelayCommand ultraCmd;
@@ -97,15 +97,15 @@ public class RayfinRTSPInputVM : EthernetInputVM, ISetting, IId
    [JsonIgnore]
    public int RTSPBitrate
    {
-      get => rTSPBitrate;
-      set => Set(nameof(RTSPBitrate), ref rTSPBitrate, value);
+      get => rtspBitrate;
+      set => Set(nameof(RTSPBitrate), ref rtspBitrate, value);
    }
 
    [JsonIgnore]
    public string RTSPEncoder
    {
-      get => rTSPEncoder;
-      set => Set(nameof(RTSPEncoder), ref rTSPEncoder, value);
+      get => rtspEncoder;
+      set => Set(nameof(RTSPEncoder), ref rtspEncoder, value);
    }
 
    [JsonIgnore]

@@ -271,7 +271,7 @@ namespace DravaFen.Features.Rayfin
 
                 if (match.Success)
                 {
-                    CurrentVersion = GetDispalyVersion(match);
+                    CurrentVersion = GetDisplayVersion(match);
                 }
             };
 
@@ -330,7 +330,7 @@ namespace DravaFen.Features.Rayfin
         /// Development and Candidate: shows the full version
         /// </summary>
         /// <param name="match">A full "m.d.i.b" format matched ROM version string</param>
-        private string GetDispalyVersion(Match match)
+        private string GetDisplayVersion(Match match)
         {
             if (envService.DeploymentEnvironment == DeploymentEnvironments.Production)
             {
@@ -349,7 +349,7 @@ namespace DravaFen.Features.Rayfin
         /// Development and Candidate: shows the full version
         /// </summary>
         /// <param name="ver">A SoldeNiaVersion</param>
-        private string GetDispalyVersion(SoldeNiaVersion ver)
+        private string GetDisplayVersion(SoldeNiaVersion ver)
         {
             if (ver == defaultVersion)
             {
@@ -375,7 +375,7 @@ namespace DravaFen.Features.Rayfin
 
             SoldeNiaVersion current = CurrentRomVersion();
 
-            CurrentVersion = GetDispalyVersion(current);
+            CurrentVersion = GetDisplayVersion(current);
 
             UpdateService us = new(container, current.ToString(), SimpleIoc.Default.GetInstance<IDialogService>(), envService.DeploymentEnvironment);
 
@@ -411,7 +411,7 @@ namespace DravaFen.Features.Rayfin
                 Match match = Regex.Match(latest, VersionNumberPattern);
                 if (match.Success)
                 {
-                    LatestVersion = GetDispalyVersion(match);
+                    LatestVersion = GetDisplayVersion(match);
                 }
                 else
                 {
